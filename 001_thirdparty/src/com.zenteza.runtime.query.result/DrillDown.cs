@@ -1,0 +1,41 @@
+using TallyFeat = com.zenteza.runtime.query.result.TallyFeature;
+
+namespace com.zenteza.runtime.query.result
+{	
+	public class DrillDown
+	{
+        public virtual bool IsMaxFeaturesExceeded
+        {
+            get { return (0 != (flags & FeatureMetaData.Flags.MAX_FEATURES_EXCEEDED)); }
+        }
+        /// <summary>
+        /// Access an array of the tallied features in this DrillDown object.
+        /// This array is guaranteed to be non-null.
+        /// </summary>
+        /// <returns> An array of 0 or more TallyFeatures.
+        /// </returns>
+        public virtual TallyFeat[] TallyFeatures
+        {
+            get
+            {
+                return tallyFeatures;
+            }
+        }
+        protected internal int flags;
+        protected internal TallyFeat[] tallyFeatures;
+
+		protected internal DrillDown(com.zenteza.www._2003._11.oneStep.encodedTypes.DrillDown drillDown)
+        {
+			if (drillDown == null)
+				this.tallyFeatures = new TallyFeat[0];
+			else
+			{
+				this.flags = drillDown.flags;
+				com.zenteza.www._2003._11.oneStep.encodedTypes.TallyFeature[] ws = drillDown.tallyFeatures;
+				this.tallyFeatures = new TallyFeat[ws == null ? 0 : ws.Length];
+				for (int i = 0; i < this.tallyFeatures.Length; i++)
+					this.tallyFeatures[i] = new TallyFeat(ws[i]);
+			}
+		}
+	}
+}
