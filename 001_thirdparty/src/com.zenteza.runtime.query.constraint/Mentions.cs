@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using com.zenteza.monitor.log;
 using com.zenteza.runtime.exception;
 using Constraints = com.zenteza.runtime.query.constraint.Constraint;
 

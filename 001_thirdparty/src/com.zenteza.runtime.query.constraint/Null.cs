@@ -1,5 +1,4 @@
 using com.zenteza.runtime.exception;
-using com.zenteza.monitor.log;
 
 namespace com.zenteza.runtime.query.constraint
 {

@@ -1,6 +1,5 @@
 using com.zenteza.runtime.exception;
 using com.zenteza.runtime.query.constraint;
-using com.zenteza.monitor.log;
 
 namespace com.zenteza.runtime.query.constraint
 {

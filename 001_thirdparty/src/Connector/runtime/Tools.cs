@@ -127,7 +127,7 @@ namespace com.zenteza.runtime {
 		  }
 		  return s2.ToString();
 		}
-		public static string escape(string s, string[] delims)
+		public static string escape(string s, params string[] delims)
 		{
 			if ((s == null) || (s.Length == 0) || 
 			    (delims == null) || (delims.Length == 0)) { return s; }

@@ -1,5 +1,4 @@
 using System;
-using BaseType = com.zenteza.www._2003._11.oneStep.encodedTypes.BaseType;
 
 namespace com.zenteza.runtime.query.result
 {

@@ -1,8 +1,6 @@
 using System;
-using BadValue = com.zenteza.runtime.exception.BadValue;
 using ArgumentError = com.zenteza.runtime.exception.ArgumentError;
 using WebServiceError = com.zenteza.runtime.exception.WebServiceError;
-using Summarized0 = com.zenteza.www._2003._11.oneStep.encodedTypes.Summarized;
 using Bool0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedBool;
 using DateTime0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedDateTime;
 using Float0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedFloat;
@@ -144,8 +142,8 @@ public abstract class Summarized
         {
             try
             {
-                min = com.zenteza.runtime.query.result.Tools.newCalendar(val.minValue.comps);
-                max = com.zenteza.runtime.query.result.Tools.newCalendar(val.maxValue.comps);
+                min = com.zenteza.runtime.Tools.newCalendar(val.minValue.comps);
+                max = com.zenteza.runtime.Tools.newCalendar(val.maxValue.comps);
             }
             catch (ArgumentError e)
             {

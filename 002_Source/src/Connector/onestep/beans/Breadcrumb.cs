@@ -12,11 +12,9 @@ using DrillDown = com.zenteza.runtime.query.result.DrillDown;
 using DrillSideways = com.zenteza.runtime.query.result.DrillSideways;
 using ArgumentError = com.zenteza.runtime.exception.ArgumentError;
 using Mentions = com.zenteza.runtime.query.constraint.Mentions;
-using Supports = com.zenteza.runtime.query.constraint.Supports;
 
 using log4net;
 
-using WebLibSupportClass = WebLibSupportClass;
 
 namespace com.zenteza.onestep.beans
 {

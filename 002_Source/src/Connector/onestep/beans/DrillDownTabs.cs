@@ -7,7 +7,6 @@ using ArgumentError = com.zenteza.runtime.exception.ArgumentError;
 
 using log4net;
 
-using WebLibSupportClass = WebLibSupportClass;
 
 namespace com.zenteza.onestep.beans
 {
