@@ -1098,7 +1098,7 @@ namespace com.zenteza.runtime.query
 
       public virtual void LogChange(string command, string attr1, string attr2)
       {
-         changes.Add(command, new StringAttrs(attr1, attr2));
+         changes[command] = new StringAttrs(attr1, attr2);
       }
 
       public virtual void LogChange(string command, string attr1)
