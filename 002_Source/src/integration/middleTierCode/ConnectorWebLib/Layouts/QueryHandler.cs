@@ -714,7 +714,7 @@ namespace com.zenteza.onestep.beans
 
                         for (int i = 0; i < removedConstraints.Count; i++)
                         {
-                            if (removedConstraints[i] is Mentions)
+                            if (((Disjunction)removedConstraints[i])[0] is Mentions)
                             {
                                 query.TextHistory = new System.String[0];
                                 break;
