@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.SessionState;
+using com.zenteza.onestep.beans;
+using com.zenteza.onestep.exception;
+using Xunit;
+
+// The query page served by the README's test command, beside the OneStep stand-in.
+public class PageTests
+{
+    static readonly string Page = "http://127.0.0.1:" + ExecuteTests.Port + "/query.aspx";
+
+    static string Get(string url)
+    {
+        using (WebClient client = new WebClient())
+            return client.DownloadString(url);
+    }
+
+    static string Follow(string page, string linkText)
+    {
+        Match link = Regex.Match(page, "<a href=\"([^\"]*)\">" + Regex.Escape(linkText) + "</a>");
+        Assert.True(link.Success, "no link " + linkText);
+        return Get(new Uri(new Uri(Page), HttpUtility.HtmlDecode(link.Groups[1].Value)).ToString());
+    }
+
+    static string Part(string page, string id)
+    {
+        Match part = Regex.Match(page, "id=\"" + id + "\"[^>]*>(.*?)</(div|ul|table)>", RegexOptions.Singleline);
+        return Regex.Replace(Regex.Replace(part.Groups[1].Value, "<[^>]*>", " "), @"\s+", " ");
+    }
+
+    [Fact]
+    public void APageShowsTheTextsRowsAndFollowsADrillDownLink()
+    {
+        string page = Get(Page + "?ip_text=apple");
+        Assert.Contains("You asked: apple", Part(page, "voiceover"));
+        Assert.Contains("apple [remove apple]", Part(page, "breadcrumb"));
+        Assert.Equal(" Name Category Price Red apple Fruit 0.5 Green apple Fruit 0.6 Apple pie Bakery 8.5 Apple juice Drinks 3.5 ", Part(page, "results"));
+
+        page = Follow(page, "Red");
+        Assert.Contains("You changed: Colour Red", Part(page, "voiceover"));
+        Assert.Contains("Colour Red", Part(page, "breadcrumb"));
+        Assert.Equal(" Name Category Price Red apple Fruit 0.5 ", Part(page, "results"));
+    }
+
+    [Fact]
+    public void AClickThroughRedirectsToItsHref()
+    {
+        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Page + "?ip_logHref=" + HttpUtility.UrlEncode("http://127.0.0.1/item?id=1")
+            + "&ip_logNrow=2&ip_logFeatureId=name");
+        request.AllowAutoRedirect = false;
+        using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+        {
+            Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+            Assert.Equal("http://127.0.0.1/item?id=1", response.Headers["Location"]);
+        }
+    }
+
+    [Fact]
+    public void AServerParameterOverridesTheConfiguredServers()
+    {
+        string page = Get(Page + "?ip_text=apple&ip_server=127.0.0.1:1");
+        Assert.Contains("Web service error executing query: OneStep server is not available", page);
+    }
+
+    static HttpContext Request(string query)
+    {
+        HttpContext context = new HttpContext(new HttpRequest("query.aspx", "http://127.0.0.1/query.aspx", query),
+            new HttpResponse(new StringWriter()));
+        SessionStateUtility.AddHttpSessionStateToContext(context, new HttpSessionStateContainer("session",
+            new SessionStateItemCollection(), new HttpStaticObjectsCollection(), 20, true,
+            HttpCookieMode.UseCookies, SessionStateMode.InProc, false));
+        return context;
+    }
+
+    [Fact]
+    public void WithoutServersTheHandlerThrowsTheLayoutsException()
+    {
+        LayoutsException e = Assert.Throws<LayoutsException>(() => new QueryHandler().initializeWithPageContext(Request("ip_text=apple")));
+        Assert.Contains("The list of the OneStep server addresses is empty", e.Message);
+
+        QueryHandler handler = new QueryHandler();
+        Assert.True(handler.initializeWithPageContext(Request("ip_text=apple&ip_server=" + ExecuteTests.StandIn)));
+        Assert.Equal(new object[] { ExecuteTests.StandIn }, handler.RuntimeConnector.Servers);
+    }
+}
