@@ -92,5 +92,12 @@ public class ConstraintTests
         conjunction.cull(new Conjunction("e:3//colour//:eq//Green&c1=e:3//colour//:eq//Red"));
         Assert.Single(conjunction);
         Assert.Equal("c0=n2%3a3%2f%2fprice%2f%2f1%2f%2f3", conjunction.ToString());
+
+        Disjunction colours = new Disjunction(Constraint.newInstance("e:3//colour//:eq//Red"));
+        colours.merge(Constraint.newInstance("e:11//colour//:eq//Red"));
+        colours.merge(Constraint.newInstance("e:3//colour//:eq//Green"));
+        Assert.Equal("e:11//colour//:eq//Red.e:3//colour//:eq//Green", colours.ToString());
+        colours.cull(Constraint.newInstance("e:3//colour//:eq//Red"));
+        Assert.Equal("e:3//colour//:eq//Green", colours.ToString());
     }
 }
