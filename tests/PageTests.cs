@@ -47,6 +47,15 @@ public class PageTests
     }
 
     [Fact]
+    public void RelaxingTheTextClearsItsHistory()
+    {
+        string page = Follow(Get(Page + "?ip_text=apple"), "[relax]");
+        Assert.DoesNotContain("You asked", Part(page, "voiceover"));
+        Assert.Contains("You relaxed", Part(page, "voiceover"));
+        Assert.Contains("Carrot", Part(page, "results"));
+    }
+
+    [Fact]
     public void AClickThroughRedirectsToItsHref()
     {
         HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Page + "?ip_logHref=" + HttpUtility.UrlEncode("http://127.0.0.1/item?id=1")
