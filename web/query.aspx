@@ -181,10 +181,10 @@
 <div id="tabs">
   <% TallyValueHandler active = tabs.ActiveTabValue; %>
   <%= tabs.IsAllTabOn ? "<b>All (" + tabs.AllTabTallyCount + ")</b>" : Link("All (" + tabs.AllTabTallyCount + ")", "ip_relax", active.Constraint.ToString()) %>
-  <% foreach (TallyValueHandler tab in tabs.Tabs) { %>
-    | <%= tab.MatchesConstraint ? "<b>" + Show(tab) + " (" + tab.TallyCount + ")</b>"
-        : active == null ? Link(Show(tab) + " (" + tab.TallyCount + ")", "ip_constrain", tab.Constraint.ToString())
-        : Link(Show(tab) + " (" + tab.TallyCount + ")", "ip_relax", active.Constraint.ToString(), "ip_constrain", tab.Constraint.ToString()) %>
+  <% foreach (TallyValueHandler tab in tabs.Tabs) { string shown = Show(tab) + " (" + tab.TallyCount + ")"; %>
+    | <%= tab.MatchesConstraint ? "<b>" + shown + "</b>"
+        : active == null ? Link(shown, "ip_constrain", tab.Constraint.ToString())
+        : Link(shown, "ip_relax", active.Constraint.ToString(), "ip_constrain", tab.Constraint.ToString()) %>
   <% } %>
 </div>
 <ul id="breadcrumb">

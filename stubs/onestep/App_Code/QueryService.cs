@@ -202,12 +202,12 @@ public class Search
         foreach (object[] item in Catalog)
         {
             bool all = true;
-            foreach (dc.Disjunction d in constraints)
+            for (int i = 0; i < constraints.Count; i++)
             {
-                if (d == null || d.Count == 0 || ((dc.Constraint)d[0]).Id == leaveOut)
+                if (First(i) == null || First(i).Id == leaveOut)
                     continue;
                 bool any = false;
-                foreach (dc.Constraint c in d)
+                foreach (dc.Constraint c in (dc.Disjunction)constraints[i])
                     any = any || Matches(c, item);
                 all = all && any;
             }
@@ -434,8 +434,8 @@ public class Search
             }
             tf.values = values.ToArray();
             bool constrained = false;
-            foreach (dc.Disjunction d in constraints)
-                constrained = constrained || (d != null && d.Count > 0 && ((dc.Constraint)d[0]).Id == id);
+            for (int i = 0; i < constraints.Count; i++)
+                constrained = constrained || (First(i) != null && First(i).Id == id);
             if (!constrained || id == TAB)
                 down.Add(tf);
             if (constrained)
