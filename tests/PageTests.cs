@@ -29,7 +29,7 @@ public class PageTests
     static string Part(string page, string id)
     {
         Match part = Regex.Match(page, "id=\"" + id + "\"[^>]*>(.*?)</(div|ul|table)>", RegexOptions.Singleline);
-        return Regex.Replace(Regex.Replace(part.Groups[1].Value, "<[^>]*>", " "), @"\s+", " ");
+        return HttpUtility.HtmlDecode(Regex.Replace(Regex.Replace(part.Groups[1].Value, "<[^>]*>", " "), @"\s+", " "));
     }
 
     [Fact]
@@ -44,6 +44,10 @@ public class PageTests
         Assert.Contains("You changed: Colour Red", Part(page, "voiceover"));
         Assert.Contains("Colour Red", Part(page, "breadcrumb"));
         Assert.Equal(" Name Category Price Red apple Fruit 0.5 ", Part(page, "results"));
+
+        page = Get(Page + "?ip_text=" + HttpUtility.UrlEncode("crème apple"));
+        Assert.Contains("You asked: crème apple", Part(page, "voiceover"));
+        Assert.Contains("crème [remove crème] apple [remove apple]", Part(page, "breadcrumb"));
     }
 
     [Fact]

@@ -154,7 +154,7 @@
     }
 </script>
 <html>
-<head><title>OneStep query</title></head>
+<head><meta charset="utf-8"><title>OneStep query</title></head>
 <body>
 <form method="get" action="query.aspx">
   <input type="text" name="ip_text" value="">

@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Text;
 using System.Web;
 using System.Web.Services;
 using System.Web.Services.Protocols;
@@ -51,6 +52,12 @@ public class Search
 
     readonly Query query;
     readonly dc.Conjunction constraints;
+
+    // The page encodes the state in UTF-8, its defaultEncoding: the state is read and answered in the same.
+    static Search()
+    {
+        Tools.DefaultEncName = Encoding.UTF8;
+    }
 
     public Search(string state)
     {
