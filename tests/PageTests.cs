@@ -26,6 +26,14 @@ public class PageTests
         return Get(new Uri(new Uri(Page), HttpUtility.HtmlDecode(link.Groups[1].Value)).ToString());
     }
 
+    // The value of the search form's choice with this label.
+    static string Option(string page, string label)
+    {
+        Match option = Regex.Match(page, "<option value=\"([^\"]*)\">" + Regex.Escape(label) + "</option>");
+        Assert.True(option.Success, "no option " + label);
+        return option.Groups[1].Value;
+    }
+
     static string Part(string page, string id)
     {
         Match part = Regex.Match(page, "id=\"" + id + "\"[^>]*>(.*?)</(div|ul|table)>", RegexOptions.Singleline);
@@ -48,6 +56,17 @@ public class PageTests
         page = Get(Page + "?ip_text=" + HttpUtility.UrlEncode("crème apple"));
         Assert.Contains("You asked: crème apple", Part(page, "voiceover"));
         Assert.Contains("crème [remove crème] apple [remove apple]", Part(page, "breadcrumb"));
+    }
+
+    [Fact]
+    public void SearchByAFeatureLooksForTheTextThereOnlyAndDrillingDownKeepsIt()
+    {
+        string page = Get(Page);
+        string byName = Get(Page + "?ip_text=green&ip_searchBy=" + Option(page, "Name"));
+        Assert.Equal(" Name Category Price Green apple Fruit 0.6 ", Part(byName, "results"));
+        string byDescription = Get(Page + "?ip_text=green&ip_searchBy=" + Option(page, "Description"));
+        Assert.Contains("Green apple Fruit 0.6 Spinach Vegetable 2.5", Part(byDescription, "results"));
+        Assert.Equal(" Name Category Price Green apple Fruit 0.6 ", Part(Follow(byName, "Green"), "results"));
     }
 
     [Fact]

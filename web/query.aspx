@@ -159,6 +159,10 @@
 <form method="get" action="query.aspx">
   <input type="text" name="ip_text" value="">
   <label><input type="checkbox" name="ip_searchWithin" value="on"> search within</label>
+  <select name="ip_searchBy">
+    <option value="-">all features</option>
+    <% if (rs != null) foreach (FeatureMetaData option in rs.SearchByOptions) { %><option value="<%= H(option.Id) %>"><%= H(option.Label) %></option><% } %>
+  </select>
   <input type="hidden" name="ip_state" value="<%= H(state) %>">
   <input type="submit" value="Search">
 </form>

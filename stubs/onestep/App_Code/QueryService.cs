@@ -38,7 +38,7 @@ public class Search
         SUMMARIZE_BY_OPTION = 4096, SUMMARIZE_BY_SELECTED = 8192, ADD_COLUMN_OPTION = 16384,
         SEARCH_BY_OPTION = 32768, MAX_VALUES_EXCEEDED = 262144, TAB_FEATURE = 524288, REFINE_SHOW_COUNTS = 8388608;
     const int MAX_VALUES = 5;
-    const string TAB = "category";
+    const string TAB = "category", ALL = "text";
 
     static readonly string[] Ids = { "name", "description", "category", "colour", "price", "year" };
     static readonly string[] Labels = { "Name", "Description", "Category", "Colour", "Price", "Year" };
@@ -118,8 +118,10 @@ public class Search
             foreach (string word in Words(text))
                 if (!words.Contains(word))
                     words.Add(word);
+            string[] searchBy = query.SearchByFeatures;
             if (words.Count > 0)
-                constraints.Add(new dc.Disjunction(NewMentions(words, words.ConvertAll(w => w.ToLowerInvariant()))));
+                constraints.Add(new dc.Disjunction(NewMentions(searchBy.Length == 1 ? searchBy[0] : ALL,
+                    words, words.ConvertAll(w => w.ToLowerInvariant()))));
         }
         else if (command == "removeValue")
         {
@@ -134,7 +136,7 @@ public class Search
             if (terms.Count == 0)
                 constraints.RemoveAt(d);
             else
-                constraints[d] = new dc.Disjunction(NewMentions(labels, terms));
+                constraints[d] = new dc.Disjunction(NewMentions(Feature(mentions), labels, terms));
         }
     }
 
@@ -163,13 +165,19 @@ public class Search
     }
 
     // The Mentions state: type:flags;feature;op;shown words;search words;locations;term list.
-    static dc.Constraint NewMentions(List<string> shown, List<string> search)
+    // The feature is the search-by feature, or ALL for the name and the description.
+    static dc.Constraint NewMentions(string feature, List<string> shown, List<string> search)
     {
         string[] locations = new string[search.Count];
         for (int i = 0; i < locations.Length; i++)
             locations[i] = i.ToString();
-        return dc.Constraint.newInstance("i:0;text;:all;" + string.Join(",", shown.ToArray()) + ";"
+        return dc.Constraint.newInstance("i:0;" + feature + ";:all;" + string.Join(",", shown.ToArray()) + ";"
             + string.Join(",", search.ToArray()) + ";" + string.Join(",", locations) + ";" + string.Join(" ", locations));
+    }
+
+    static string Feature(dc.Mentions mentions)
+    {
+        return mentions.ToString().Split(';')[1];
     }
 
     // ---------------------------------------------------------------- matching
@@ -178,7 +186,8 @@ public class Search
     {
         if (c is dc.Mentions)
         {
-            List<string> words = Words((item[0] + " " + item[1]).ToLowerInvariant());
+            string feature = Feature((dc.Mentions)c);
+            List<string> words = Words((feature == ALL ? item[0] + " " + item[1] : (string)item[Field(feature)]).ToLowerInvariant());
             foreach (string term in ((dc.Mentions)c).Terms)
                 if (!words.Contains(term))
                     return false;
