@@ -70,6 +70,15 @@ public class PageTests
     }
 
     [Fact]
+    public void AutoSummarizeSummarizesByTheOptionWithFewestValuesUntilTurnedOff()
+    {
+        string page = Follow(Get(Page), "auto-summarize");
+        Assert.Contains("rows 1 to 3 of 3", page);
+        Assert.Contains("<b>Year</b>", page);
+        Assert.Contains("rows 1 to 10 of 13", Follow(page, "auto-summarize off"));
+    }
+
+    [Fact]
     public void RelaxingTheTextClearsItsHistory()
     {
         string page = Follow(Get(Page + "?ip_text=apple"), "[relax]");

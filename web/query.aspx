@@ -248,6 +248,7 @@
     <%= i == rs.SummarizeBySelected ? "<b>" + H(rs.SummarizeByOptions[i].Label) + "</b>" : Link(H(rs.SummarizeByOptions[i].Label), "ip_summarizeBy", rs.SummarizeByOptions[i].Id) %>
   <% } %>
   <%= Link("none", "ip_summarizeBy", "-") %>
+  | <%= resolved.EnableAutoSummarize ? Link("auto-summarize off", "ip_autoSummarize", "0") : Link("auto-summarize", "ip_autoSummarize", "1") %>
 </p>
 <p id="columns">Columns:
   <% foreach (FeatureMetaData option in rs.AddColumnOptions) { %>

@@ -46,6 +46,7 @@ public class Search
     static readonly string[] DefaultColumns = { "name", "category", "price" };
     static readonly string[] Tallied = { "category", "colour", "price" };
     static readonly string[] SortOptions = { "name", "price", "year" };
+    static readonly string[] GroupOptions = { "category", "colour", "year" }; // view by and summarize by
     static readonly double[] PriceBounds = { 0, 1, 3, 1000000 };
     static readonly string[] PriceLabels = { "Under 1", "1 to 3", "3 and over" };
     static List<object[]> catalog;
@@ -267,6 +268,8 @@ public class Search
         }
 
         string[] summarizeBy = query.SummarizeByFeatures;
+        if (summarizeBy.Length == 0 && query.EnableAutoSummarize)
+            summarizeBy = new string[] { FewestValues(items) };
         string group = summarizeBy.Length > 0 ? summarizeBy[0] : query.ViewByFeature;
         bool summarize = summarizeBy.Length > 0;
         List<List<object[]>> rows = new List<List<object[]>>();
@@ -365,12 +368,28 @@ public class Search
         return s;
     }
 
-    static ET.FeatureValue SummarizedValue(List<object[]> group, int f)
+    static List<object> Distinct(List<object[]> items, int f)
     {
         List<object> values = new List<object>();
-        foreach (object[] item in group)
+        foreach (object[] item in items)
             if (!values.Contains(item[f]))
                 values.Add(item[f]);
+        return values;
+    }
+
+    // Auto-summarize: the summarize-by option with the fewest distinct values among the items, the first on a tie.
+    static string FewestValues(List<object[]> items)
+    {
+        string fewest = null;
+        foreach (string id in GroupOptions)
+            if (fewest == null || Distinct(items, Field(id)).Count < Distinct(items, Field(fewest)).Count)
+                fewest = id;
+        return fewest;
+    }
+
+    static ET.FeatureValue SummarizedValue(List<object[]> group, int f)
+    {
+        List<object> values = Distinct(group, f);
         values.Sort(Comparer.DefaultInvariant.Compare);
         if (Types[f] == FLOAT)
         {
@@ -488,7 +507,7 @@ public class Search
         foreach (string id in Ids)
         {
             int flags = 0;
-            if (id == "category" || id == "colour" || id == "year")
+            if (Array.IndexOf(GroupOptions, id) >= 0)
             {
                 flags |= VIEW_BY_OPTION | SUMMARIZE_BY_OPTION;
                 if (id == group)
