@@ -19,11 +19,16 @@ public class PageTests
             return client.DownloadString(url);
     }
 
-    static string Follow(string page, string linkText)
+    static Uri Href(string page, string linkText)
     {
         Match link = Regex.Match(page, "<a href=\"([^\"]*)\">" + Regex.Escape(linkText) + "</a>");
         Assert.True(link.Success, "no link " + linkText);
-        return Get(new Uri(new Uri(Page), HttpUtility.HtmlDecode(link.Groups[1].Value)).ToString());
+        return new Uri(new Uri(Page), HttpUtility.HtmlDecode(link.Groups[1].Value));
+    }
+
+    static string Follow(string page, string linkText)
+    {
+        return Get(Href(page, linkText).ToString());
     }
 
     // The value of the search form's choice with this label.
@@ -46,12 +51,13 @@ public class PageTests
         string page = Get(Page + "?ip_text=apple");
         Assert.Contains("You asked: apple", Part(page, "voiceover"));
         Assert.Contains("apple [remove apple]", Part(page, "breadcrumb"));
-        Assert.Equal(" Name Category Price Red apple Fruit 0.5 Green apple Fruit 0.6 Apple pie Bakery 8.5 Apple juice Drinks 3.5 ", Part(page, "results"));
+        Assert.Equal(" Name Category Price Link Red apple Fruit 0.5 Red apple Green apple Fruit 0.6 Green apple"
+            + " Apple pie Bakery 8.5 Apple pie Apple juice Drinks 3.5 Apple juice ", Part(page, "results"));
 
         page = Follow(page, "Red");
         Assert.Contains("You changed: Colour Red", Part(page, "voiceover"));
         Assert.Contains("Colour Red", Part(page, "breadcrumb"));
-        Assert.Equal(" Name Category Price Red apple Fruit 0.5 ", Part(page, "results"));
+        Assert.Equal(" Name Category Price Link Red apple Fruit 0.5 Red apple ", Part(page, "results"));
 
         page = Get(Page + "?ip_text=" + HttpUtility.UrlEncode("crème apple"));
         Assert.Contains("You asked: crème apple", Part(page, "voiceover"));
@@ -63,10 +69,10 @@ public class PageTests
     {
         string page = Get(Page);
         string byName = Get(Page + "?ip_text=green&ip_searchBy=" + Option(page, "Name"));
-        Assert.Equal(" Name Category Price Green apple Fruit 0.6 ", Part(byName, "results"));
+        Assert.Equal(" Name Category Price Link Green apple Fruit 0.6 Green apple ", Part(byName, "results"));
         string byDescription = Get(Page + "?ip_text=green&ip_searchBy=" + Option(page, "Description"));
-        Assert.Contains("Green apple Fruit 0.6 Spinach Vegetable 2.5", Part(byDescription, "results"));
-        Assert.Equal(" Name Category Price Green apple Fruit 0.6 ", Part(Follow(byName, "Green"), "results"));
+        Assert.Contains("Green apple Fruit 0.6 Green apple Spinach Vegetable 2.5 Spinach", Part(byDescription, "results"));
+        Assert.Equal(" Name Category Price Link Green apple Fruit 0.6 Green apple ", Part(Follow(byName, "Green"), "results"));
     }
 
     [Fact]
@@ -88,15 +94,14 @@ public class PageTests
     }
 
     [Fact]
-    public void AClickThroughRedirectsToItsHref()
+    public void AResultLinkClicksThroughToItsItemsPage()
     {
-        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Page + "?ip_logHref=" + HttpUtility.UrlEncode("http://127.0.0.1/item?id=1")
-            + "&ip_logNrow=2&ip_logFeatureId=name");
+        HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Href(Get(Page + "?ip_text=apple"), "Green apple"));
         request.AllowAutoRedirect = false;
         using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
         {
             Assert.Equal(HttpStatusCode.Found, response.StatusCode);
-            Assert.Equal("http://127.0.0.1/item?id=1", response.Headers["Location"]);
+            Assert.Equal("http://shop.example/green-apple", response.Headers["Location"]);
         }
     }
 

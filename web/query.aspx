@@ -67,17 +67,18 @@
         return s;
     }
 
-    static string Show(ValueHandler h)
+    // clickThrough: the start of the query.aspx link that logs a click on a link value whose feature asks it.
+    static string Show(ValueHandler h, string clickThrough = null)
     {
         if (h.IsNull)
             return "";
         TallyValueHandler t = h as TallyValueHandler;
         if (t != null && t.ConstraintLabel != null)
             return H(t.ConstraintLabel);
-        return Show(h.Value, h.ShouldEscape);
+        return Show(h.Value, h.ShouldEscape, clickThrough);
     }
 
-    static string Show(ValueHandler.BaseValue v, bool escape)
+    static string Show(ValueHandler.BaseValue v, bool escape, string clickThrough = null)
     {
         if (v.IsNull)
             return "";
@@ -135,7 +136,8 @@
         {
             ValueHandler.LinkValue l = (ValueHandler.LinkValue)v;
             if (!v.IsSummarized)
-                return "<a href=\"" + H(l.Href) + "\">" + Show(l.Anchor) + "</a>";
+                return "<a href=\"" + H(l.IsLogClickThrough && clickThrough != null ? clickThrough + HttpUtility.UrlEncode(l.Href) : l.Href)
+                    + "\">" + Show(l.Anchor) + "</a>";
             parts.AddRange(l.SummarizedValues);
         }
         else if (v is ValueHandler.ImageUrlValue)
@@ -149,7 +151,7 @@
             return escape ? ValueHandler.escapeHTML(v.Object.ToString()) : v.Object.ToString();
         string shown = "";
         foreach (object part in parts)
-            shown += (shown.Length > 0 ? ", " : "") + (part is string ? part : Show((ValueHandler.BaseValue)part, escape));
+            shown += (shown.Length > 0 ? ", " : "") + (part is string ? part : Show((ValueHandler.BaseValue)part, escape, clickThrough));
         return shown;
     }
 </script>
@@ -222,8 +224,9 @@
 <p><%= H(rs.Label) %>: rows <%= rs.PageContext.StartRow %> to <%= rs.PageContext.EndRow %> of <%= rs.PageContext.TotalRows %></p>
 <table id="results" border="1">
   <tr><% foreach (FeatureMetaData meta in metas) { %><th><%= H(meta.Label) %></th><% } %></tr>
-  <% foreach (FeatureRow row in rs.Table.FeatureRows) { %>
-  <tr><% for (int c = 0; c < metas.Length; c++) { %><td><%= Show(ValueHandler.CreateInstance(metas[c], row.FeatureValues[c])) %></td><% } %></tr>
+  <% for (int r = 0; r < rs.Table.FeatureRows.Length; r++) { object[] row = rs.Table.FeatureRows[r].FeatureValues; %>
+  <tr><% for (int c = 0; c < metas.Length; c++) { %><td><%= Show(ValueHandler.CreateInstance(metas[c], row[c]),
+    "query.aspx?ip_logNrow=" + r + "&ip_logFeatureId=" + HttpUtility.UrlEncode(metas[c].Id) + "&ip_logHref=") %></td><% } %></tr>
   <% } %>
 </table>
 <p id="pager">Page:

@@ -33,17 +33,18 @@ public class QueryService : WebService
 
 public class Search
 {
-    const int TEXT = 4, FLOAT = 2, INT = 3;
+    const int TEXT = 4, FLOAT = 2, INT = 3, LINK = 7;
     const int TALLIED = 128, SUMMARIZED = 64, VIEW_BY_OPTION = 1024, VIEW_BY_SELECTED = 2048,
         SUMMARIZE_BY_OPTION = 4096, SUMMARIZE_BY_SELECTED = 8192, ADD_COLUMN_OPTION = 16384,
-        SEARCH_BY_OPTION = 32768, MAX_VALUES_EXCEEDED = 262144, TAB_FEATURE = 524288, REFINE_SHOW_COUNTS = 8388608;
+        SEARCH_BY_OPTION = 32768, MAX_VALUES_EXCEEDED = 262144, TAB_FEATURE = 524288, LOG_CLICK_THROUGH = 1048576,
+        REFINE_SHOW_COUNTS = 8388608;
     const int MAX_VALUES = 5;
     const string TAB = "category", ALL = "text";
 
-    static readonly string[] Ids = { "name", "description", "category", "colour", "price", "year" };
-    static readonly string[] Labels = { "Name", "Description", "Category", "Colour", "Price", "Year" };
-    static readonly int[] Types = { TEXT, TEXT, TEXT, TEXT, FLOAT, INT };
-    static readonly string[] DefaultColumns = { "name", "category", "price" };
+    static readonly string[] Ids = { "name", "description", "category", "colour", "price", "year", "link" };
+    static readonly string[] Labels = { "Name", "Description", "Category", "Colour", "Price", "Year", "Link" };
+    static readonly int[] Types = { TEXT, TEXT, TEXT, TEXT, FLOAT, INT, LINK };
+    static readonly string[] DefaultColumns = { "name", "category", "price", "link" };
     static readonly string[] Tallied = { "category", "colour", "price" };
     static readonly string[] SortOptions = { "name", "price", "year" };
     static readonly string[] GroupOptions = { "category", "colour", "year" }; // view by and summarize by
@@ -78,8 +79,12 @@ public class Search
                     if (line.StartsWith("#") || line.Trim().Length == 0)
                         continue;
                     string[] f = line.Split('\t');
+                    ET.Link link = new ET.Link();
+                    link.href = f[6];
+                    link.featureValue = Value(f[0]);
+                    link.baseType = TEXT;
                     items.Add(new object[] { f[0], f[1], f[2], f[3],
-                        double.Parse(f[4], CultureInfo.InvariantCulture), int.Parse(f[5]) });
+                        double.Parse(f[4], CultureInfo.InvariantCulture), int.Parse(f[5]), link });
                 }
                 catalog = items;
             }
@@ -283,6 +288,7 @@ public class Search
         }
 
         List<string> columns = new List<string>(DefaultColumns);
+        columns.RemoveAll(id => summarize && Types[Field(id)] == LINK); // no links in summarized rows
         foreach (string added in query.AddColumnFeatures)
             if (!columns.Contains(added))
                 columns.Add(Ids[Field(added)]);
@@ -345,12 +351,14 @@ public class Search
         meta.id = id;
         meta.label = Labels[Field(id)];
         meta.baseType = Types[Field(id)];
-        meta.flags = flags;
+        meta.flags = flags | (meta.baseType == LINK ? LOG_CLICK_THROUGH : 0);
         return meta;
     }
 
     static ET.FeatureValue Value(object x)
     {
+        if (x is ET.FeatureValue)
+            return (ET.FeatureValue)x;
         if (x is double)
         {
             ET.FloatValue f = new ET.FloatValue();
