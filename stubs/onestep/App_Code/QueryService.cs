@@ -389,9 +389,16 @@ public class Search
     static string FewestValues(List<object[]> items)
     {
         string fewest = null;
+        int least = int.MaxValue;
         foreach (string id in GroupOptions)
-            if (fewest == null || Distinct(items, Field(id)).Count < Distinct(items, Field(fewest)).Count)
+        {
+            int count = Distinct(items, Field(id)).Count;
+            if (count < least)
+            {
                 fewest = id;
+                least = count;
+            }
+        }
         return fewest;
     }
 
@@ -446,10 +453,7 @@ public class Search
             }
             else
             {
-                List<string> distinct = new List<string>();
-                foreach (object[] item in items)
-                    if (!distinct.Contains((string)item[Field(id)]))
-                        distinct.Add((string)item[Field(id)]);
+                List<string> distinct = Distinct(items, Field(id)).ConvertAll(v => (string)v);
                 distinct.Sort(StringComparer.Ordinal);
                 foreach (string v in distinct)
                     candidates.Add(TallyValue(id, Value(v), "e", ":eq", null, v));
