@@ -542,12 +542,12 @@ public class Search
         foreach (string pair in query.State.Split('&'))
         {
             string[] kv = pair.Split(new char[] { '=' }, 2);
-            string key = HttpUtility.UrlDecode(kv[0]);
+            string key = Tools.urlDecode(kv[0]);
             if (Array.IndexOf(new string[] { "command", "attr1", "attr2", "dq", "dv" }, key) >= 0)
                 continue;
             ET.KeyValPair p = new ET.KeyValPair();
             p.key = key;
-            p.value = kv.Length > 1 ? HttpUtility.UrlDecode(kv[1]) : "";
+            p.value = kv.Length > 1 ? Tools.urlDecode(kv[1]) : "";
             pairs.Add(p);
         }
         return pairs.ToArray();
