@@ -62,6 +62,12 @@ public class PageTests
         page = Get(Page + "?ip_text=" + HttpUtility.UrlEncode("crème apple"));
         Assert.Contains("You asked: crème apple", Part(page, "voiceover"));
         Assert.Contains("crème [remove crème] apple [remove apple]", Part(page, "breadcrumb"));
+
+        using (WebClient client = new WebClient())
+        {
+            client.Headers[HttpRequestHeader.Cookie] = "status=abc";
+            Assert.Contains("cookie=status%3dabc", client.DownloadString(Page + "?ip_text=apple"));
+        }
     }
 
     [Fact]
@@ -106,10 +112,9 @@ public class PageTests
     }
 
     [Fact]
-    public void AServerParameterOverridesTheConfiguredServers()
+    public void AServerParameterThatIsNotAConfiguredServerIsIgnored()
     {
-        string page = Get(Page + "?ip_text=apple&ip_server=127.0.0.1:1");
-        Assert.Contains("Web service error executing query: OneStep server is not available", page);
+        Assert.Contains("rows 1 to 4 of 4", Get(Page + "?ip_text=apple&ip_server=127.0.0.1:1"));
     }
 
     static HttpContext Request(string query)
@@ -128,8 +133,6 @@ public class PageTests
         LayoutsException e = Assert.Throws<LayoutsException>(() => new QueryHandler().initializeWithPageContext(Request("ip_text=apple")));
         Assert.Contains("The list of the OneStep server addresses is empty", e.Message);
 
-        QueryHandler handler = new QueryHandler();
-        Assert.True(handler.initializeWithPageContext(Request("ip_text=apple&ip_server=" + ExecuteTests.StandIn)));
-        Assert.Equal(new object[] { ExecuteTests.StandIn }, handler.RuntimeConnector.Servers);
+        Assert.Throws<LayoutsException>(() => new QueryHandler().initializeWithPageContext(Request("ip_text=apple&ip_server=" + ExecuteTests.StandIn)));
     }
 }

@@ -64,6 +64,7 @@ namespace com.zenteza.onestep.beans
         
         private Query query = null;
         private string textRemoveTerm = null;
+        private bool statusCookieRead = false;
         private QueryResult queryResult = null;
         
         private readonly ILog logger = LogManager.GetLogger(typeof(QueryHandler));
@@ -110,10 +111,8 @@ namespace com.zenteza.onestep.beans
                 while (st.HasMoreTokens())
                     addServerAddress(st.NextToken());
             }
-            // It is possible that no servers were defined in the deployment descriptor.
-            // In such a case, server list should be passed in the query parameters  'ip_server'.
-            // ip_server parameter will override the server list loaded from the
-            // deployment descriptor
+            // ip_server parameter, when it names one of these servers, will override
+            // the server list loaded from the deployment descriptor
             checkServerParam();
             
             // if we don't have any server addresses, a fatal error occurs.
@@ -213,17 +212,16 @@ namespace com.zenteza.onestep.beans
         /// <summary> Checks 'servers' input query parameter and initialize serverHost/serverPort with it.
         /// 'servers' input query parameter is for the purpose of layout debugging.  
         /// </summary>
-        // ip_server can have more than one server, separated from each by ";".
+        // ip_server must name one of the servers defined in web.config.
 
         private void checkServerParam()
         {
             System.String servs = pageContext.Request.Params["ip_server"];
-            if (servs != null && servs.Length > 0)
+            if (servs != null && servs.Length > 0 && serverList.Contains(servs))
             {
-                // if ip_server is given as an input query parameter,
-                // it will override the default server address, which is
-                // defined in web.config. Other server addresses defined
-                // in web.config will be removed.
+                // if ip_server is given as an input query parameter and names a server
+                // defined in web.config, it will override the default server address.
+                // Other server addresses defined in web.config will be removed.
                 serverList.Clear();
                 serverList.Add(servs);
             }
@@ -248,6 +246,7 @@ namespace com.zenteza.onestep.beans
                     if (kv[0].Equals("status"))
                     {
                         query.Cookie = status;
+                        statusCookieRead = true;
                         break;
                     }
                 }
@@ -787,7 +786,9 @@ namespace com.zenteza.onestep.beans
             
             query.ClientIp = request.UserHostAddress;
 
-            query.Cookie = pageContext.Session.SessionID;
+            // unless the client sent the status cookie, which readCookie stored
+            if (!statusCookieRead)
+                query.Cookie = pageContext.Session.SessionID;
 
             query.RefererUrl = request.Headers["Referer"];
 
