@@ -107,6 +107,8 @@ public class ResultTests
         Assert.Equal("Price", rs.SortByOptions[rs.SortBySelected].Label);
         Assert.Equal(0, rs.SortByOptions[0].DirectionValue);
         Assert.Equal("", result.RedirectLocation);
+        Assert.Empty(rs.DrillDown);
+        Assert.Empty(rs.DrillSideways);
     }
 
     [Fact]
@@ -139,7 +141,8 @@ public class ResultTests
             Tally(Str("Red"), 4, "e", ":eq", null), new ET.NullValue() };
         main.table.featureRows = new[] { row };
 
-        object[] v = new QueryResult(Search(main)).MainResultSet.Table.FeatureRows[0].FeatureValues;
+        Table table = new QueryResult(Search(main)).MainResultSet.Table;
+        object[] v = table.FeatureRows[0].FeatureValues;
 
         Assert.Equal(true, v[0]);
         Assert.Equal(new[] { 2024, 5, 1 }, new[] { ((Calendar)v[1]).Get(0), ((Calendar)v[1]).Get(1), ((Calendar)v[1]).Get(2) });
@@ -163,6 +166,7 @@ public class ResultTests
         Assert.Equal("x", ((Summarized.TextExtract)v[17]).Extracts[0].Spans[0].Text);
         Assert.Equal(4, ((TallyFeature.Value)v[18]).TallyCount);
         Assert.Null(v[19]);
+        Assert.True(com.zenteza.onestep.beans.ValueHandler.CreateInstance(table.FeatureMetaDatas[19], v[19]).IsNull);
     }
 
     [Fact]
@@ -213,6 +217,8 @@ public class ResultTests
         Assert.Equal(new object[] { "Food" }, aisle.Components);
         Assert.Equal("t:3//:ssl//aisle//:Food:Fruit", aisle.Children[0].getConstraint("aisle").ToString());
         Assert.Equal("dt:3//made//:eq//2024..5..1", rs.DrillDown[3].Values[0].getConstraint("made").ToString());
+        Assert.Equal(category.Values[0], new QueryResult(Search(main)).MainResultSet.DrillDown[0].Values[0]);
+        Assert.NotEqual(category.Values[0], category.Values[1]);
         TallyFeature colour = rs.DrillSideways[0];
         Assert.Equal("Red", colour.ConstrainedValue.FeatureValue);
         Assert.True(colour.ConstrainedValue.getConstraint(colour.Id).matches(Constraint.newInstance("e:11//colour//:eq//Red")));
@@ -239,6 +245,9 @@ public class ResultTests
         Assert.Equal("year", rs.AddColumnOptions[0].Id);
         Assert.Equal("name", rs.SearchByOptions[0].Id);
         Assert.Equal("name", rs.IrDrillDownOptions[0].Id);
+        ResultSet none = new QueryResult(Search(ResultSet(1, "zenteza:precise", null))).MainResultSet;
+        Assert.Equal(new[] { -1, -1 }, new[] { none.ViewBySelected, none.SummarizeBySelected });
+        Assert.Empty(none.SearchByOptions);
 
         Assert.Throws<WebServiceError>(() => new QueryResult(Search(ResultSet(1, "zenteza:precise", Meta("a", 4, 2048)))));
         Assert.Throws<WebServiceError>(() => new QueryResult(Search(ResultSet(1, "zenteza:precise", Meta("a", 4, 8192)))));

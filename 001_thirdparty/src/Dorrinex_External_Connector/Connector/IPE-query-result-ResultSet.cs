@@ -434,7 +434,7 @@ public class ResultSet
     {
         get
         {
-            return DrillDownPlus.TallyFeatures;
+            return DrillDownPlus == null ? new TallyFeature[0] : DrillDownPlus.TallyFeatures;
         }
         
     }
@@ -459,7 +459,7 @@ public class ResultSet
     {
         get
         {
-            return DrillSidewaysPlus.TallyFeatures;
+            return DrillSidewaysPlus == null ? new TallyFeature[0] : DrillSidewaysPlus.TallyFeatures;
         }
         
     }
@@ -752,7 +752,7 @@ public class ResultSet
     internal virtual void  assignFeatureOptions(com.zenteza.www._2003._11.oneStep.encodedTypes.FeatureMetaData[] featureOptions)
     {
         if (featureOptions == null)
-            return ;
+            featureOptions = new com.zenteza.www._2003._11.oneStep.encodedTypes.FeatureMetaData[0];
         
         ArrayList viewByOptions1 = new ArrayList();
         ArrayList summarizedByOptions1 = new ArrayList();

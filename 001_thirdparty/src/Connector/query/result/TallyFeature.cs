@@ -106,7 +106,7 @@ namespace com.zenteza.runtime.query.result
 				for (var i = 0; i < children.Length; i++)
 					if (!children[i].Equals(tvo.children[i]))
 						return false;
-				return this.featureValue.Equals(tvo.featureValue) && this.tallyCount == tvo.tallyCount && this.constraintType.Equals(tvo.constraintType) && this.constraintOp.Equals(tvo.constraintOp) && this.constraintLabel.Equals(tvo.constraintLabel);
+				return object.Equals(this.featureValue, tvo.featureValue) && this.tallyCount == tvo.tallyCount && object.Equals(this.constraintType, tvo.constraintType) && object.Equals(this.constraintOp, tvo.constraintOp) && object.Equals(this.constraintLabel, tvo.constraintLabel);
 			}
 
 			protected internal Value(com.zenteza.www._2003._11.oneStep.encodedTypes.TallyFeatureValue val, int baseType, int flags)

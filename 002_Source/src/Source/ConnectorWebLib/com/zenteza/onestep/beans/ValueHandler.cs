@@ -81,7 +81,7 @@ namespace com.zenteza.onestep.beans
 		{
 			get
 			{
-				return value_Renamed == null;
+				return value_Renamed == null || value_Renamed.IsNull;
 			}
 		}
 		virtual public bool IsTallied
