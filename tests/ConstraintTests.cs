@@ -35,10 +35,14 @@ public class ConstraintTests
         Assert.Equal(0.5, range.Min);
         Assert.Equal(1.0, range.Max);
         Assert.Equal("Under 1", Constraint.newInstance("n2:3//price//0.5//1//Under 1").ConstraintLabel);
+        Assert.Equal("cheap", Constraint.newInstance("n:3//price//:>//1//cheap").ConstraintLabel);
+        Assert.Equal("May", Constraint.newInstance("dt:3//made//:<=//2024.5.1//May").ConstraintLabel);
         Assert.Equal(new[] { "Red", "Green" }, ((Summarized.Text)Constraint.newInstance("e:3//colour//:in//Red,Green").Value).Strings);
         Assert.Equal(new[] { "Food", "Fruit" }, ((com.zenteza.runtime.query.result.Taxonomy)Constraint.newInstance("t:3//:ssl//aisle//:Food:Fruit").Value).Components);
         Assert.Equal(2024, ((com.zenteza.runtime.Calendar)Constraint.newInstance("dt:3//made//:eq//2024.5.1").Value).Get(0));
         Assert.Equal("<=", Constraint.newInstance("dt:3//made//:lte//2024.5.1").getDisplayPrefix());
+        com.zenteza.runtime.Calendar may = (com.zenteza.runtime.Calendar)Constraint.newInstance("dt:3//made//:eq//2024.5.1").Value;
+        Assert.Equal("dt3:11//made//2024..5..1//2024..5..1", new DateTime.Range(new DateTime.Lte("made", may), new DateTime.Gte("made", may)).ToString());
         Assert.Equal("", Constraint.newInstance("t:3//:ssl//aisle//:Food").getDisplayPrefix());
         Assert.Equal(">=", Constraint.newInstance("w:3//score//top//10//1").getDisplayPrefix());
         Assert.True(Constraint.newInstance("i:0;text;:all;apple;apple;0;0").IsMentions);

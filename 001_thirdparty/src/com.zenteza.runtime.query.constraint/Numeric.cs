@@ -154,7 +154,6 @@ namespace com.zenteza.runtime.query.constraint
 		protected internal const System.String GTE1 = ":gte";	
 		protected internal double val;
 		protected internal System.String op;
-		protected internal System.String label;
 		public override System.Object Value
 		{
 			get

@@ -23,7 +23,6 @@ namespace com.zenteza.runtime.query.constraint
 
         protected internal Calendar val;
         protected internal string op;
-        protected internal string label;
 
         public override Object Value
         {
@@ -189,28 +188,28 @@ namespace com.zenteza.runtime.query.constraint
                 if (min.op.Equals(LT)) 
                     if (max.op.Equals(GT))
                         type = LT_GT; 
-                    else if (max.op.Equals(GTE))
+                    else if (max.op.Equals(GTE) || max.op.Equals(GTE1))
                         type = LT_GTE; 
                     else
                         throw new ArgumentError("Bad max constraint op " + max.op);
-                else if (min.op.Equals(LTE))
+                else if (min.op.Equals(LTE) || min.op.Equals(LTE1))
                     if (max.op.Equals(GT))
                         type = LTE_GT;
-                    else if (max.op.Equals(GTE))
+                    else if (max.op.Equals(GTE) || max.op.Equals(GTE1))
                         type = LTE_GTE; 
                     else
                         throw new ArgumentError("Bad max constraint op " + max.op);
                 else if (min.op.Equals(GT))
                     if (max.op.Equals(LT))
                         type = LT_GT; 
-                    else if (max.op.Equals(LTE))
+                    else if (max.op.Equals(LTE) || max.op.Equals(LTE1))
                         type = LT_GTE; 
                     else
                         throw new ArgumentError("Bad max constraint op " + max.op);
-                else if (min.op.Equals(GTE))
+                else if (min.op.Equals(GTE) || min.op.Equals(GTE1))
                     if (max.op.Equals(LT))
                         type = LTE_GT;
-                    else if (max.op.Equals(LTE))
+                    else if (max.op.Equals(LTE) || max.op.Equals(LTE1))
                         type = LTE_GTE; 
                     else
                         throw new ArgumentError("Bad max constraint op " + max.op);
