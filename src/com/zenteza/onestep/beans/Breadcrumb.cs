@@ -184,10 +184,10 @@ namespace com.zenteza.onestep.beans
 				for (int featureIndex = 0; featureIndex < tallyFeatures.Length; featureIndex++)
 				{
 					TallyFeature feature = tallyFeatures[featureIndex];
-					TallyFeature.Value value_Renamed = feature.ConstrainedValue;
-					if (value_Renamed != null)
+					TallyFeature.Value constrainedValue = feature.ConstrainedValue;
+					if (constrainedValue != null)
 					{
-						Constraint testConstraint = value_Renamed.getConstraint(feature.Id);
+						Constraint testConstraint = constrainedValue.getConstraint(feature.Id);
 						if (testConstraint.matches(constraint))
 							return feature;
 					}
@@ -238,7 +238,7 @@ namespace com.zenteza.onestep.beans
 			{
 				get
 				{
-					return isRemoveIndividualTerms_Renamed_Field;
+					return isRemoveIndividualTerms;
 				}
 				
 			}
@@ -254,7 +254,7 @@ namespace com.zenteza.onestep.beans
 			{
 				get
 				{
-					return isRequired_Renamed_Field;
+					return isRequired;
 				}
 				
 			}
@@ -269,8 +269,8 @@ namespace com.zenteza.onestep.beans
 			private System.String label = "";
 			private System.String id = "";
 			private TallyValueHandler[] valueHandlers;
-			private bool isRemoveIndividualTerms_Renamed_Field = false;
-			private bool isRequired_Renamed_Field = false;
+			private bool isRemoveIndividualTerms = false;
+			private bool isRequired = false;
 			private readonly ILog logger = LogManager.GetLogger(typeof(Query));
 			
 			private void  InitBlock()
@@ -288,8 +288,8 @@ namespace com.zenteza.onestep.beans
 				this.label = label;
 				id = constraint.Id;
 				
-				this.isRemoveIndividualTerms_Renamed_Field = (constraint is Mentions) ? isRemoveIndividualTerms : false;
-				this.isRequired_Renamed_Field = constraint.IsRequired;
+				this.isRemoveIndividualTerms = (constraint is Mentions) ? isRemoveIndividualTerms : false;
+				this.isRequired = constraint.IsRequired;
 				
 				// if there is no tall feature is supplied
 				// check if remove individual terms mode is active, if so
@@ -297,13 +297,13 @@ namespace com.zenteza.onestep.beans
 				
 				if (tallyFeature == null)
 				{
-					if (isRemoveIndividualTerms_Renamed_Field)
+					if (this.isRemoveIndividualTerms)
 					{
 						Mentions subConstraint = (Mentions) constraint;
 						System.String[] terms = subConstraint.Terms;
-						foreach (System.String _term in terms)
+						foreach (System.String term in terms)
 						{
-							TallyValueHandler individualTallyValue = new TallyValueHandler((System.Object) _term);
+							TallyValueHandler individualTallyValue = new TallyValueHandler(term);
 							individualTallyValue.InitConstraint(constraint, true);
 							tallyValues.Add(individualTallyValue);
 						}
@@ -322,8 +322,8 @@ namespace com.zenteza.onestep.beans
 					
 					int flags = constrainedValue.getFlags(tallyFeature);
 					
-					System.Object featureValue_Renamed = constrainedValue.FeatureValue;
-					TallyValueHandler handler = new TallyValueHandler(featureValue_Renamed, tallyFeature.BaseType, FeatureMetaData.isSummarized(flags), 0, constrainedValue.TallyCount, tallyFeature.Id, tallyFeature.IsLogClickThrough, constrainedValue.ConstraintLabel);
+					System.Object featureValue = constrainedValue.FeatureValue;
+					TallyValueHandler handler = new TallyValueHandler(featureValue, tallyFeature.BaseType, FeatureMetaData.isSummarized(flags), 0, constrainedValue.TallyCount, tallyFeature.Id, tallyFeature.IsLogClickThrough, constrainedValue.ConstraintLabel);
 					handler.IsRefineShowCounts = tallyFeature.IsRefineShowCounts;
 					handler.InitConstraint(constraint, true);
 					tallyValues.Add(handler);

@@ -191,22 +191,22 @@ namespace com.zenteza.onestep.beans
 		/// </summary>
 		/// <returns> Constraint object
 		/// </returns>
-		protected internal virtual Constraint getMatchingConstraint(TallyFeature.Value value_Renamed, Conjunction conjunction)
+		protected internal virtual Constraint getMatchingConstraint(TallyFeature.Value tallyValue, Conjunction conjunction)
 		{
 			Constraint testConstraint = null;
 			// check if the actual queried constraint feature is present
 			try
 			{
-				testConstraint = value_Renamed.getConstraint(tabsFeatureId);
+				testConstraint = tallyValue.getConstraint(tabsFeatureId);
 				if (conjunction.matches(testConstraint))
 					return testConstraint;
 			}
 			catch (ArgumentError e)
 			{
-				logger.Error("Failed to get constraint of " + value_Renamed, e);
+				logger.Error("Failed to get constraint of " + tallyValue, e);
 			}
 			// recursively check if the queried constraint feature is present
-			TallyFeature.Value[] children = value_Renamed.Children;
+			TallyFeature.Value[] children = tallyValue.Children;
 			if (children != null)
 			{
 				for (int array_index = 0; array_index < children.Length; array_index++)

@@ -263,11 +263,11 @@ namespace com.zenteza.onestep.beans
         private void logArbitraryParameters()
         {
             System.Web.HttpRequest request = pageContext.Request;
-            System.Collections.IEnumerator params_Renamed = WebLibSupportClass.GetParameterNames(request.QueryString.GetEnumerator(), request.Form.GetEnumerator());
-            while (params_Renamed.MoveNext())
+            System.Collections.IEnumerator paramNames = WebLibSupportClass.GetParameterNames(request.QueryString.GetEnumerator(), request.Form.GetEnumerator());
+            while (paramNames.MoveNext())
             {
                 System.String prefix = "ip_data";
-                System.String paramName = params_Renamed.Current.ToString();
+                System.String paramName = paramNames.Current.ToString();
                 if (paramName.StartsWith(prefix))
                 {
                     System.String cleanName = paramName.Substring(prefix.Length);
@@ -294,8 +294,8 @@ namespace com.zenteza.onestep.beans
                     while (i.MoveNext())
                     {
                         System.String key = i.Current.ToString();
-                        System.String value_Renamed = responseHeaders[key].ToString();
-                        pageContext.Response.AppendHeader(key, value_Renamed);
+                        System.String value = responseHeaders[key].ToString();
+                        pageContext.Response.AppendHeader(key, value);
                     }
                 }
             }

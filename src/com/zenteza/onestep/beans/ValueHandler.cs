@@ -54,7 +54,7 @@ namespace com.zenteza.onestep.beans
 		{
 			get
 			{
-				return value_Renamed;
+				return value;
 			}
 		}
 		virtual public string ConstraintLabel
@@ -81,7 +81,7 @@ namespace com.zenteza.onestep.beans
 		{
 			get
 			{
-				return value_Renamed == null || value_Renamed.IsNull;
+				return value == null || value.IsNull;
 			}
 		}
 		virtual public bool IsTallied
@@ -95,10 +95,10 @@ namespace com.zenteza.onestep.beans
 		{
 			get
 			{
-				if (value_Renamed == null)
+				if (value == null)
 					return false;
 				else
-					return value_Renamed.IsSummarized;
+					return value.IsSummarized;
 			}
 		}
 		virtual public BooleanValue Bool
@@ -192,7 +192,7 @@ namespace com.zenteza.onestep.beans
 				return IsNull;
 			}
 		}
-		private BaseValue value_Renamed = null;
+		private BaseValue value = null;
 		private BooleanValue boolValue = null;
 		private DateTimeValue dateTimeValue = null;
 		private FloatValue floatValue = null;
@@ -216,7 +216,7 @@ namespace com.zenteza.onestep.beans
 			{
 				get
 				{
-					return value_Renamed == null;
+					return value == null;
 				}
 			}
 			virtual public bool Null
@@ -237,10 +237,10 @@ namespace com.zenteza.onestep.beans
 			{
 				get
 				{
-					return value_Renamed;
+					return value;
 				}
 			}
-			protected internal System.Object value_Renamed;
+			protected internal System.Object value;
 			protected internal bool summarized;
 			
 			private void  InitBlock()
@@ -250,7 +250,7 @@ namespace com.zenteza.onestep.beans
 			public BaseValue(System.Object obj, bool summarized)
 			{
 				InitBlock();
-				this.value_Renamed = obj;
+				this.value = obj;
 				this.summarized = summarized;
 			}
 			
@@ -274,7 +274,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					bool b = (bool) value_Renamed;
+					bool b = (bool) value;
 					return b;
 				}
 				
@@ -284,7 +284,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.Bool b = (Summarized.Bool) value_Renamed;
+					Summarized.Bool b = (Summarized.Bool) value;
 					return b.HasTrue;
 				}
 				
@@ -294,7 +294,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.Bool b = (Summarized.Bool) value_Renamed;
+					Summarized.Bool b = (Summarized.Bool) value;
 					return b.HasFalse;
 				}
 				
@@ -316,7 +316,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					return (Calendar) value_Renamed;
+					return (Calendar) value;
 				}
 				
 			}
@@ -325,7 +325,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.DateTime Dt = (Summarized.DateTime) value_Renamed;
+					Summarized.DateTime Dt = (Summarized.DateTime) value;
 					return Dt.Min;
 				}
 				
@@ -335,7 +335,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.DateTime Dt = (Summarized.DateTime) value_Renamed;
+					Summarized.DateTime Dt = (Summarized.DateTime) value;
 					return Dt.Max;
 				}
 				
@@ -367,14 +367,14 @@ namespace com.zenteza.onestep.beans
 				{
 					EnsureNotSummarized();
 					float f = 0;
-					if (value_Renamed is float)
+					if (value is float)
 					{
-						float ff = (float) value_Renamed;
+						float ff = (float) value;
 						f = (float) ff;
 					}
-					else if (value_Renamed is double)
+					else if (value is double)
 					{
-						double df = (double) value_Renamed;
+						double df = (double) value;
 						f = (float) df;
 					}
 					return f;
@@ -386,7 +386,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.Float F = (Summarized.Float) value_Renamed;
+					Summarized.Float F = (Summarized.Float) value;
 					return (float) F.Min;
 				}
 				
@@ -396,7 +396,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.Float F = (Summarized.Float) value_Renamed;
+					Summarized.Float F = (Summarized.Float) value;
 					return (float) F.Max;
 				}
 				
@@ -418,7 +418,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					int i = (int) value_Renamed;
+					int i = (int) value;
 					return i;
 				}
 				
@@ -428,7 +428,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.Int I = (Summarized.Int) value_Renamed;
+					Summarized.Int I = (Summarized.Int) value;
 					return I.Min;
 				}
 				
@@ -438,7 +438,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.Int I = (Summarized.Int) value_Renamed;
+					Summarized.Int I = (Summarized.Int) value;
 					return I.Max;
 				}
 				
@@ -460,7 +460,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.Text T = (Summarized.Text) value_Renamed;
+					Summarized.Text T = (Summarized.Text) value;
 					string[] s = T.Strings;
 					TextValue[] ts = new TextValue[s.Length];
 					for (int i = 0; i < s.Length; i++)
@@ -474,7 +474,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					return (string) value_Renamed;
+					return (string) value;
 				}
 				
 			}
@@ -483,7 +483,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					string str = (string) value_Renamed;
+					string str = (string) value;
 					return str.Length;
 				}
 				
@@ -505,7 +505,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					return (TextExtract) value_Renamed;
+					return (TextExtract) value;
 				}
 				
 			}
@@ -514,7 +514,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.TextExtract Te = (Summarized.TextExtract) value_Renamed;
+					Summarized.TextExtract Te = (Summarized.TextExtract) value;
                     TextExtract[] textE = Te.Extracts;
 					TextExtractValue[] tes = new TextExtractValue[textE.Length];
 					for (int i = 0; i < textE.Length; i++)
@@ -527,13 +527,13 @@ namespace com.zenteza.onestep.beans
 			{
 				get
 				{
-					if (value_Renamed == null)
+					if (value == null)
 						return true;
 					else
 					{
 						if (!IsSummarized)
 						{
-							TextExtract te = (TextExtract) value_Renamed;
+							TextExtract te = (TextExtract) value;
                             TextExtract.Span[] spans = te.Spans;
 							if (spans == null || spans.Length == 0)
 								return true;
@@ -560,7 +560,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					Taxonomy tx = (Taxonomy) value_Renamed;
+					Taxonomy tx = (Taxonomy) value;
 					return tx.Components;
 				}
 				
@@ -570,7 +570,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					Taxonomy tx = (Taxonomy) value_Renamed;
+					Taxonomy tx = (Taxonomy) value;
 					string[] comps = tx.Components;
 					if (comps == null)
 						return "";
@@ -584,7 +584,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.Taxonomy st = (Summarized.Taxonomy) value_Renamed;
+					Summarized.Taxonomy st = (Summarized.Taxonomy) value;
 					Taxonomy[] t = st.Taxonomies;
 					TaxonomyValue[] tv = new TaxonomyValue[t.Length];
 					for (int i = 0; i < t.Length; i++)
@@ -610,7 +610,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					Link li = (Link) value_Renamed;
+					Link li = (Link) value;
 					ValueHandler th = new ValueHandler(li.Anchor);
 					return th;
 				}
@@ -621,7 +621,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					Link l = (Link) value_Renamed;
+					Link l = (Link) value;
 					string h = l.Href;
 					return h;
 				}
@@ -632,7 +632,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.Link sl = (Summarized.Link) value_Renamed;
+					Summarized.Link sl = (Summarized.Link) value;
 					Link[] links = sl.Links;
 					LinkValue[] th = new LinkValue[links.Length];
 					for (int i = 0; i < links.Length; i++)
@@ -668,7 +668,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					ImageUrl imgurl = (ImageUrl) value_Renamed;
+					ImageUrl imgurl = (ImageUrl) value;
 					string s = imgurl.Alt;
 					if (s == null)
 						s = "";
@@ -681,7 +681,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					ImageUrl imgurl = (ImageUrl) value_Renamed;
+					ImageUrl imgurl = (ImageUrl) value;
 					string s = imgurl.Src;
 					return s;
 				}
@@ -692,7 +692,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureSummarized();
-					Summarized.ImageUrl sli = (Summarized.ImageUrl) value_Renamed;
+					Summarized.ImageUrl sli = (Summarized.ImageUrl) value;
 					ImageUrl[] imageUrls = sli.ImageUrls;
 					ImageUrlValue[] iuvs = new ImageUrlValue[imageUrls.Length];
 					for (int i = 0; i < imageUrls.Length; i++)
@@ -718,7 +718,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					return value_Renamed;
+					return value;
 				}
 				
 			}
@@ -744,10 +744,10 @@ namespace com.zenteza.onestep.beans
 			ValueHandler handler;
 			if (obj is TallyFeature.Value)
 			{
-				TallyFeature.Value value_Renamed = (TallyFeature.Value) obj;
-				int flags = value_Renamed.getFlags(feature);
-				handler = new ValueHandler(value_Renamed.FeatureValue, feature.BaseType, FeatureMetaData.isSummarized(flags), feature.Id, feature.IsLogClickThrough);
-				handler.TallyCount = value_Renamed.TallyCount;
+				TallyFeature.Value tallyValue = (TallyFeature.Value) obj;
+				int flags = tallyValue.getFlags(feature);
+				handler = new ValueHandler(tallyValue.FeatureValue, feature.BaseType, FeatureMetaData.isSummarized(flags), feature.Id, feature.IsLogClickThrough);
+				handler.TallyCount = tallyValue.TallyCount;
 			}
 			else
 				handler = new ValueHandler(obj, feature.BaseType, feature.IsSummarized, feature.Id, feature.IsLogClickThrough);
@@ -775,121 +775,121 @@ namespace com.zenteza.onestep.beans
                 
 				case FeatureType.BOOL: 
 					boolValue = new BooleanValue(obj, summarized);
-					value_Renamed = boolValue;
+					value = boolValue;
 					break;
 				
 				case FeatureType.DATETIME: 
 					dateTimeValue = new DateTimeValue(obj, summarized);
-					value_Renamed = dateTimeValue;
+					value = dateTimeValue;
 					break;
 				
 				case FeatureType.FLOAT: 
 					floatValue = new FloatValue(obj, summarized);
-					value_Renamed = floatValue;
+					value = floatValue;
 					break;
 				
 				case FeatureType.INT: 
 					intValue = new IntValue(obj, summarized);
-					value_Renamed = intValue;
+					value = intValue;
 					break;
 				
 				case FeatureType.TEXT: 
 					textValue = new TextValue(obj, summarized);
-					value_Renamed = textValue;
+					value = textValue;
 					break;
 				
 				case FeatureType.TEXTEXTRACT: 
 					textExtractValue = new TextExtractValue(obj, summarized);
-					value_Renamed = textExtractValue;
+					value = textExtractValue;
 					break;
 				
 				case FeatureType.TAXONOMY: 
 					taxonomyValue = new TaxonomyValue(obj, summarized);
-					value_Renamed = taxonomyValue;
+					value = taxonomyValue;
 					break;
 				
 				case FeatureType.LINK: 
 					linkValue = new LinkValue(obj, summarized, logClickThrough);
-					value_Renamed = linkValue;
+					value = linkValue;
 					break;
 				
 				case FeatureType.IMAGE: 
 					imageValue = new ImageUrlValue(obj, summarized);
-					value_Renamed = imageValue;
+					value = imageValue;
 					break;
 
 				case FeatureType.CUSTOM: 
 					customValue = new CustomValue(obj, summarized);
-					value_Renamed = customValue;
+					value = customValue;
 					break;
 			}
 		}
 		
-		public ValueHandler(System.Object value_Renamed)
+		public ValueHandler(System.Object value)
 		{
 			bool summarized = false;
 			int type = (int) FeatureType.TEXT;
-			if (value_Renamed != null)
+			if (value != null)
 			{
-				if (value_Renamed is bool)
+				if (value is bool)
 					type = (int) FeatureType.BOOL;
-				else if (value_Renamed is Summarized.Bool)
+				else if (value is Summarized.Bool)
 				{
 					type = (int) FeatureType.BOOL;
 					summarized = true;
 				}
-				else if (value_Renamed is Calendar)
+				else if (value is Calendar)
 					type = (int) FeatureType.DATETIME;
-				else if (value_Renamed is Summarized.DateTime)
+				else if (value is Summarized.DateTime)
 				{
 					type = (int) FeatureType.DATETIME;
 					summarized = true;
 				}
-				else if (value_Renamed is double || value_Renamed is float)
+				else if (value is double || value is float)
 					type = (int) FeatureType.FLOAT;
-				else if (value_Renamed is Summarized.Float)
+				else if (value is Summarized.Float)
 				{
 					type = (int) FeatureType.FLOAT;
 					summarized = true;
 				}
-				else if (value_Renamed is int)
+				else if (value is int)
 					type = (int) FeatureType.INT;
-				else if (value_Renamed is Summarized.Int)
+				else if (value is Summarized.Int)
 				{
 					type = (int) FeatureType.INT;
 					summarized = true;
 				}
-				else if (value_Renamed is string)
+				else if (value is string)
 					type = (int) FeatureType.TEXT;
-				else if (value_Renamed is Summarized.Text)
+				else if (value is Summarized.Text)
 				{
 					type = (int) FeatureType.TEXT;
 					summarized = true;
 				}
-				else if (value_Renamed is TextExtract)
+				else if (value is TextExtract)
 					type = (int) FeatureType.TEXTEXTRACT;
-				else if (value_Renamed is Summarized.TextExtract)
+				else if (value is Summarized.TextExtract)
 				{
 					type = (int) FeatureType.TEXTEXTRACT;
 					summarized = true;
 				}
-				else if (value_Renamed is Taxonomy)
+				else if (value is Taxonomy)
 					type = (int) FeatureType.TAXONOMY;
-				else if (value_Renamed is Summarized.Taxonomy)
+				else if (value is Summarized.Taxonomy)
 				{
 					type = (int) FeatureType.TAXONOMY;
 					summarized = true;
 				}
-				else if (value_Renamed is Link)
+				else if (value is Link)
 					type = (int) FeatureType.LINK;
-				else if (value_Renamed is Summarized.Link)
+				else if (value is Summarized.Link)
 				{
 					type = (int) FeatureType.LINK;
 					summarized = true;
 				}
-				else if (value_Renamed is ImageUrl)
+				else if (value is ImageUrl)
 					type = (int) FeatureType.IMAGE;
-				else if (value_Renamed is Summarized.ImageUrl)
+				else if (value is Summarized.ImageUrl)
 				{
 					type = (int) FeatureType.IMAGE;
 					summarized = true;
@@ -897,7 +897,7 @@ namespace com.zenteza.onestep.beans
 				else
 					type = (int) FeatureType.CUSTOM;
 			}
-			Init(value_Renamed, type, summarized, "", false);
+			Init(value, type, summarized, "", false);
 		}
 		
 		public static string escapeHTML(string s)
