@@ -296,7 +296,7 @@ public class Connector{
       {
          ZenteZaServer s = removeFromArray(_activeServers, _ptrActive);
          logger.Info("Setting "+s+" as dead");
-         s.deathTime = (long)System.DateTime.Now.Ticks/10000;
+         s.deathTime = System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
          addToArray(_deadServers, s);
       }
    }
@@ -317,7 +317,7 @@ public class Connector{
       while (_ptrDead < _deadServers.Count)
       {
          ZenteZaServer s = (ZenteZaServer) _deadServers[_ptrDead];
-         if ((long)System.DateTime.Now.Ticks/10000 - s.deathTime > _retryMsecs)
+         if (System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond - s.deathTime > _retryMsecs)
             resurrectCurrentDeadServer();
          _ptrDead++;
       }

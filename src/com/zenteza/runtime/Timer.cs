@@ -32,7 +32,7 @@ namespace com.zenteza.runtime
             string threadName = Thread.CurrentThread.Name;
         
 			logger.Debug("Performance counter " + op + ": " + 
-						(t1 - t0)/10000 + "ms. Thread: " + threadName);		
+						(t1 - t0)/TimeSpan.TicksPerMillisecond + "ms. Thread: " + threadName);		
 		}
         protected static Random random = new Random();	
 		protected static ILog logger = LogManager.GetLogger(typeof(Timer));        

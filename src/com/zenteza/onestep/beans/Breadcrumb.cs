@@ -332,7 +332,7 @@ namespace com.zenteza.onestep.beans
 					TallyFeature.Value[] featureValues = tallyFeature.Values;
 					for (int valueIndex = 0; valueIndex < featureValues.Length; valueIndex++)
 					{
-						if (tallyFeature.BaseType == 1)
+						if (tallyFeature.BaseType == FeatureMetaData.BaseTypes.DATE_TIME)
 							PopulateOtherDateTimeValues(featureValues[valueIndex], tallyFeature, tallyValues);
 						else
 							PopulateOtherValues(featureValues[valueIndex], constrainedComps, tallyFeature, tallyValues);

@@ -67,33 +67,33 @@ namespace com.zenteza.runtime.query.constraint
         protected internal static String format(Calendar calendar)
         {
             StringBuilder sb = new StringBuilder();
-            if (calendar.IsSet(5)) 
+            if (calendar.IsSet(Calendar.SECOND)) 
             {
-                sb.Insert(0, calendar.Get(5));
+                sb.Insert(0, calendar.Get(Calendar.SECOND));
                 sb.Insert(0, ".");
             }
-            if (calendar.IsSet(4)) 
+            if (calendar.IsSet(Calendar.MINUTE)) 
             {
-                sb.Insert(0, calendar.Get(4));
+                sb.Insert(0, calendar.Get(Calendar.MINUTE));
                 sb.Insert(0, ".");
             }
-            if (calendar.IsSet(3)) 
+            if (calendar.IsSet(Calendar.HOUR_OF_DAY)) 
             {
-                sb.Insert(0, calendar.Get(3));
+                sb.Insert(0, calendar.Get(Calendar.HOUR_OF_DAY));
                 sb.Insert(0, ".");
             }
-            if (calendar.IsSet(2))
+            if (calendar.IsSet(Calendar.DAY_OF_MONTH))
             {
-                sb.Insert(0, calendar.Get(2));
+                sb.Insert(0, calendar.Get(Calendar.DAY_OF_MONTH));
                 sb.Insert(0, ".");
             }
-            if (calendar.IsSet(1))
+            if (calendar.IsSet(Calendar.MONTH))
             {
-                sb.Insert(0, calendar.Get(1));
+                sb.Insert(0, calendar.Get(Calendar.MONTH));
                 sb.Insert(0, ".");
             }
-            if (calendar.IsSet(0))
-                sb.Insert(0, calendar.Get(0));
+            if (calendar.IsSet(Calendar.YEAR))
+                sb.Insert(0, calendar.Get(Calendar.YEAR));
             return sb.ToString();
         }
 

@@ -8,7 +8,7 @@ namespace com.zenteza.runtime.query.constraint
 	/// </summary>
 	public class Null:Constraint
 	{
-		public Null(System.String feature, bool val):this(val?IS_NULL:NOT_IS_NULL, feature, 11)
+		public Null(System.String feature, bool val):this(val?IS_NULL:NOT_IS_NULL, feature, CLIENT)
 		{		
 		}
 		public override System.Object Value

@@ -12,37 +12,37 @@ namespace com.zenteza.runtime.query.constraint
 
 		public class Eq:Numeric
 		{
-			public Eq(System.String feature, double val):base(feature, val, ":eq", null, 11)
+			public Eq(System.String feature, double val):base(feature, val, ":eq", null, CLIENT)
 			{				
 			}
 		}
 		public class Neq:Numeric
 		{
-			public Neq(System.String feature, double val):base(feature, val, ":neq", null, 11)
+			public Neq(System.String feature, double val):base(feature, val, ":neq", null, CLIENT)
 			{
 			}
 		}
 		public class Lt:Numeric
 		{
-			public Lt(System.String feature, double val):base(feature, val, ":<", null, 11)
+			public Lt(System.String feature, double val):base(feature, val, ":<", null, CLIENT)
 			{
 			}
 		}
 		public class Lte:Numeric
 		{
-			public Lte(System.String feature, double val):base(feature, val, ":lte", null, 11)
+			public Lte(System.String feature, double val):base(feature, val, ":lte", null, CLIENT)
 			{
 			}
 		}
 		public class Gt:Numeric
 		{
-			public Gt(System.String feature, double val):base(feature, val, ":>", null, 11)
+			public Gt(System.String feature, double val):base(feature, val, ":>", null, CLIENT)
 			{
 			}
 		}
 		public class Gte:Numeric
 		{
-			public Gte(System.String feature, double val):base(feature, val, ":gte", null, 11)
+			public Gte(System.String feature, double val):base(feature, val, ":gte", null, CLIENT)
 			{
 			}
 		}
@@ -55,7 +55,7 @@ namespace com.zenteza.runtime.query.constraint
 			protected internal double min;
 			protected internal double max;
 			
-			public Range(Numeric min, Numeric max):base("", min.id, 11)
+			public Range(Numeric min, Numeric max):base("", min.id, CLIENT)
 			{
 				if (!min.id.Equals(max.id))
 					throw new ArgumentError("Feature ids " + min.id + " != " + max.id);

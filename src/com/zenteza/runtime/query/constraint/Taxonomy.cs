@@ -119,28 +119,28 @@ namespace com.zenteza.runtime.query.constraint
 		
 		public class StartsWith:Taxonomy
 		{
-			public StartsWith(System.String feature, System.String[] comps):base(feature, comps, SUBSTRING_ANCHOR_LEFT, 11)
+			public StartsWith(System.String feature, System.String[] comps):base(feature, comps, SUBSTRING_ANCHOR_LEFT, CLIENT)
 			{				
 			}
 		}
 		
 		public class Contains:Taxonomy
 		{
-			public Contains(System.String feature, System.String[] comps):base(feature, comps, SUBSTRING_ANCHOR_RIGHT, 11)
+			public Contains(System.String feature, System.String[] comps):base(feature, comps, SUBSTRING_ANCHOR_RIGHT, CLIENT)
 			{				
 			}
 		}
 		
 		public class NotStartsWith:Taxonomy
 		{
-			public NotStartsWith(System.String feature, System.String[] comps):base(feature, comps, SUBSTRING_NOT_ANCHOR_LEFT, 11)
+			public NotStartsWith(System.String feature, System.String[] comps):base(feature, comps, SUBSTRING_NOT_ANCHOR_LEFT, CLIENT)
 			{				
 			}
 		}
 		
 		public class NotContains:Taxonomy
 		{
-			public NotContains(System.String feature, System.String[] comps):base(feature, comps, SUBSTRING_NOT_ANCHOR_RIGHT, 11)
+			public NotContains(System.String feature, System.String[] comps):base(feature, comps, SUBSTRING_NOT_ANCHOR_RIGHT, CLIENT)
 			{				
 			}
 		}

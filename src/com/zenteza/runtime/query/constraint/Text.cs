@@ -12,25 +12,25 @@ namespace com.zenteza.runtime.query.constraint
 	{
 		public class StartsWith:Text
 		{
-			public StartsWith(System.String feature, System.String val):base(feature, val, SUBSTRING_ANCHOR_LEFT, 11)
+			public StartsWith(System.String feature, System.String val):base(feature, val, SUBSTRING_ANCHOR_LEFT, CLIENT)
 			{
 			}
 		}
 		public class EndsWith:Text
 		{
-			public EndsWith(System.String feature, System.String val):base(feature, val, SUBSTRING_ANCHOR_RIGHT, 11)
+			public EndsWith(System.String feature, System.String val):base(feature, val, SUBSTRING_ANCHOR_RIGHT, CLIENT)
 			{
 			}
 		}
 		public class Contains:Text
 		{
-			public Contains(System.String feature, System.String val):base(feature, val, SUBSTRING, 11)
+			public Contains(System.String feature, System.String val):base(feature, val, SUBSTRING, CLIENT)
 			{				
 			}
 		}
 		public class e:Text
 		{
-			public e(System.String feature, System.String val):base(feature, val, EQUAL, 11)
+			public e(System.String feature, System.String val):base(feature, val, EQUAL, CLIENT)
 			{				
 			}
 		}

@@ -767,12 +767,12 @@ public class ResultSet
             com.zenteza.www._2003._11.oneStep.encodedTypes.FeatureMetaData x = featureOptions[i];
             FeatureMetaData fmd = new FeatureMetaData(x);
             int flags = fmd.getFlags();
-            if ((flags & 1024) != 0)
+            if ((flags & FeatureMetaData.Flags.VIEW_BY_OPTION) != 0)
                 viewByOptions1.Add(fmd);
-            if ((flags & 2048) != 0)
+            if ((flags & FeatureMetaData.Flags.VIEW_BY_SELECTED) != 0)
             {
                 // consistency check: VIEWSELECTED implies VIEWBY
-                if ((flags & 1024) == 0)
+                if ((flags & FeatureMetaData.Flags.VIEW_BY_OPTION) == 0)
                 {
                     throw new WebServiceError("Inconsistent feature option: \"" + featureOptions[i].id + "\" [" + i + "] is VIEW_BY_SELECTED but not VIEW_BY_OPTION");
                 }
@@ -785,12 +785,12 @@ public class ResultSet
                 
                 viewBySelected = viewByOptions1.Count - 1;
             }
-            if ((flags & 4096) != 0)
+            if ((flags & FeatureMetaData.Flags.SUMMARIZE_BY_OPTION) != 0)
                 summarizedByOptions1.Add(fmd);
-            if ((flags & 8192) != 0)
+            if ((flags & FeatureMetaData.Flags.SUMMARIZE_BY_SELECTED) != 0)
             {
                 // consistency check: SUMMARIZEBYSELECTED implies SUMMARIZEBY
-                if ((flags & 4096) == 0)
+                if ((flags & FeatureMetaData.Flags.SUMMARIZE_BY_OPTION) == 0)
                 {
                     throw new WebServiceError("Inconsistent feature option: \"" + featureOptions[i].id + "\" [" + i + "] is SUMMARIZE_BY_SELECTED but not SUMMARIZE_BY_OPTION");
                 }
@@ -803,11 +803,11 @@ public class ResultSet
                 
                 summarizeBySelected = summarizedByOptions1.Count - 1;
             }
-            if ((flags & 32768) != 0)
+            if ((flags & FeatureMetaData.Flags.SEARCH_BY_OPTION) != 0)
                 searchOptions1.Add(fmd);
-            if ((flags & 16384) != 0)
+            if ((flags & FeatureMetaData.Flags.ADD_COLUMN_OPTION) != 0)
                 addColumnOptions1.Add(fmd);
-            if ((flags & 65536) != 0)
+            if ((flags & FeatureMetaData.Flags.IR_DRILL_DOWN_OPTION) != 0)
                 irDrillDownOptions1.Add(fmd);
         }
         this.viewByOptions = (FeatureMetaData[]) viewByOptions1.ToArray(typeof(FeatureMetaData));

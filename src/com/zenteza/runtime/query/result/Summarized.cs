@@ -28,7 +28,7 @@ public abstract class Summarized
 {
     protected internal static bool isTruncated(int flags)
     {
-        return (flags & 262144) != 0;
+        return (flags & FeatureMetaData.Flags.MAX_VALUES_EXCEEDED) != 0;
     }
     
     protected internal static bool areArraysEqual(System.Object[] a, System.Object[] b)

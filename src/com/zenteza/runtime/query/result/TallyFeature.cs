@@ -90,9 +90,9 @@ namespace com.zenteza.runtime.query.result
 			{
 				if (this.constraintType != null)
 					if (Constraint.isRangeConstraintType(constraintType))
-						flags |= 64;
+						flags |= FeatureMetaData.Flags.SUMMARIZED;
 					else
-						flags &= ~64;
+						flags &= ~FeatureMetaData.Flags.SUMMARIZED;
 				return flags;
 			}
 
@@ -114,7 +114,7 @@ namespace com.zenteza.runtime.query.result
 				this.constraintType = val.constraintType;
 				this.constraintOp = val.constraintOp;
 				this.constraintLabel = val.label;
-				this.featureValue = FeatureMetaData.newValue(val.featureValue, baseType, fixFlags(flags) & ~128);
+				this.featureValue = FeatureMetaData.newValue(val.featureValue, baseType, fixFlags(flags) & ~FeatureMetaData.Flags.TALLIED);
 				this.tallyCount = val.tallyCount;
 				com.zenteza.www._2003._11.oneStep.encodedTypes.TallyFeatureValue[] children = val.children;
 				this.children = new Value[children == null ? 0 : children.Length];
