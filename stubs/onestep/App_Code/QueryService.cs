@@ -16,6 +16,8 @@ using com.zenteza.runtime.query;
 using dc = com.zenteza.runtime.query.constraint;
 using Summarized = com.zenteza.runtime.query.result.Summarized;
 using ET = com.zenteza.www._2003._11.oneStep.encodedTypes;
+using static com.zenteza.runtime.query.result.FeatureMetaData.BaseTypes;
+using static com.zenteza.runtime.query.result.FeatureMetaData.Flags;
 
 [WebService(Namespace = QueryService.NS)]
 [WebServiceBinding(Name = "QueryServiceSoap", Namespace = QueryService.NS)]
@@ -33,11 +35,6 @@ public class QueryService : WebService
 
 public class Search
 {
-    const int TEXT = 4, FLOAT = 2, INT = 3, LINK = 7;
-    const int TALLIED = 128, SUMMARIZED = 64, VIEW_BY_OPTION = 1024, VIEW_BY_SELECTED = 2048,
-        SUMMARIZE_BY_OPTION = 4096, SUMMARIZE_BY_SELECTED = 8192, ADD_COLUMN_OPTION = 16384,
-        SEARCH_BY_OPTION = 32768, MAX_VALUES_EXCEEDED = 262144, TAB_FEATURE = 524288, LOG_CLICK_THROUGH = 1048576,
-        REFINE_SHOW_COUNTS = 8388608;
     const int MAX_VALUES = 5;
     const string TAB = "category", ALL = "text";
 
