@@ -6,8 +6,6 @@ using com.zenteza.runtime.exception;
 
 using log4net;
 
-using WebLibSupportClass = WebLibSupportClass;
-
 namespace com.zenteza.onestep.beans
 {
 	/// <summary> Purpose: take drilldown, get relevant constraint info &amp; form constraintValues

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using com.zenteza.runtime.exception;
-using Constraints = com.zenteza.runtime.query.constraint.Constraint;
 
 namespace com.zenteza.runtime.query.constraint
 {
@@ -39,7 +38,7 @@ namespace com.zenteza.runtime.query.constraint
 				val = ((System.String) value).Trim();
 			}
 		}
-		public override bool matches(Constraints c)
+		public override bool matches(Constraint c)
 		{
 			if (!base.matches(c))
 				return false;
@@ -56,7 +55,7 @@ namespace com.zenteza.runtime.query.constraint
 			return "";
 		}
 		
-		public static Constraints newInstance(System.String state)
+		public static Constraint newInstance(System.String state)
 		{
 			return new Mentions(state);
 		}

@@ -1,5 +1,4 @@
 using com.zenteza.runtime.exception;
-using Constraints = com.zenteza.runtime.query.constraint.Constraint;
 
 namespace com.zenteza.runtime.query.constraint
 {
@@ -46,7 +45,7 @@ namespace com.zenteza.runtime.query.constraint
 			{
 			}
 		}
-		public class Range:Constraints
+		public class Range:Constraint
 		{
 			protected internal const System.String LT_GT = "n0";
 			protected internal const System.String LT_GTE = "n1";
@@ -101,7 +100,7 @@ namespace com.zenteza.runtime.query.constraint
 				
 			}
 			
-			public override bool matches(Constraints c)
+			public override bool matches(Constraint c)
 			{
 				if (!base.matches(c))
 					return false;
@@ -120,7 +119,7 @@ namespace com.zenteza.runtime.query.constraint
 				return "";
 			}
 			
-			public static Constraints newInstance(System.String state)
+			public static Constraint newInstance(System.String state)
 			{
 				int p = state.IndexOf(':');
 				if (p == - 1)
@@ -132,7 +131,7 @@ namespace com.zenteza.runtime.query.constraint
 				if (fields.Length < 4 || fields.Length > 5)
 					throw new ArgumentError(state + ": invalid Numeric.Range constraint");
 				System.String label = fields.Length > 4?fields[4]:null; 
-				return new Range(fields[1], type, Constraint.doubleValue(fields[2]), Constraint.doubleValue(fields[3]), label, Constraints.intValue(fields[0]));
+				return new Range(fields[1], type, Constraint.doubleValue(fields[2]), Constraint.doubleValue(fields[3]), label, Constraint.intValue(fields[0]));
 			}
 			
 			protected internal Range(System.String feature, System.String type, double min, double max,System.String label, int flags):base(type, feature, flags)
@@ -161,7 +160,7 @@ namespace com.zenteza.runtime.query.constraint
 				return val;
 			}
 		}
-		public override bool matches(Constraints c)
+		public override bool matches(Constraint c)
 		{
 			if (!base.matches(c))
 				return false;

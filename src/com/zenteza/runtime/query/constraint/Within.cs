@@ -1,5 +1,4 @@
 using com.zenteza.runtime.exception;
-using Constraints = com.zenteza.runtime.query.constraint.Constraint;
 
 namespace com.zenteza.runtime.query.constraint
 {

@@ -1,5 +1,3 @@
-using TallyFeat = com.zenteza.runtime.query.result.TallyFeature;
-
 namespace com.zenteza.runtime.query.result
 {	
 	public class DrillDown
@@ -14,7 +12,7 @@ namespace com.zenteza.runtime.query.result
         /// </summary>
         /// <returns> An array of 0 or more TallyFeatures.
         /// </returns>
-        public virtual TallyFeat[] TallyFeatures
+        public virtual TallyFeature[] TallyFeatures
         {
             get
             {
@@ -22,19 +20,19 @@ namespace com.zenteza.runtime.query.result
             }
         }
         protected internal int flags;
-        protected internal TallyFeat[] tallyFeatures;
+        protected internal TallyFeature[] tallyFeatures;
 
 		protected internal DrillDown(com.zenteza.www._2003._11.oneStep.encodedTypes.DrillDown drillDown)
         {
 			if (drillDown == null)
-				this.tallyFeatures = new TallyFeat[0];
+				this.tallyFeatures = new TallyFeature[0];
 			else
 			{
 				this.flags = drillDown.flags;
 				com.zenteza.www._2003._11.oneStep.encodedTypes.TallyFeature[] ws = drillDown.tallyFeatures;
-				this.tallyFeatures = new TallyFeat[ws == null ? 0 : ws.Length];
+				this.tallyFeatures = new TallyFeature[ws == null ? 0 : ws.Length];
 				for (int i = 0; i < this.tallyFeatures.Length; i++)
-					this.tallyFeatures[i] = new TallyFeat(ws[i]);
+					this.tallyFeatures[i] = new TallyFeature(ws[i]);
 			}
 		}
 	}

@@ -1,5 +1,3 @@
-using TallyFeat = com.zenteza.runtime.query.result.TallyFeature;
-
 namespace com.zenteza.runtime.query.result
 {
 	public class DrillSideways
@@ -10,7 +8,7 @@ namespace com.zenteza.runtime.query.result
         /// </summary>
         /// <returns> An array of 0 or more TallyFeatures.
         /// </returns>
-        public virtual TallyFeat[] TallyFeatures
+        public virtual TallyFeature[] TallyFeatures
         {
             get
             {
@@ -18,19 +16,19 @@ namespace com.zenteza.runtime.query.result
             }
         }
         protected internal int flags;
-        protected internal TallyFeat[] tallyFeatures;
+        protected internal TallyFeature[] tallyFeatures;
 
 		protected internal DrillSideways(com.zenteza.www._2003._11.oneStep.encodedTypes.DrillSideways drillSideways)
         {
 			if (drillSideways == null)
-				this.tallyFeatures = new TallyFeat[0];
+				this.tallyFeatures = new TallyFeature[0];
 			else
 			{
 				this.flags = drillSideways.flags;
 				com.zenteza.www._2003._11.oneStep.encodedTypes.TallyFeature[] ws = drillSideways.tallyFeatures;
-				this.tallyFeatures = new TallyFeat[ws == null ? 0 : ws.Length];
+				this.tallyFeatures = new TallyFeature[ws == null ? 0 : ws.Length];
 				for (int i = 0; i < this.tallyFeatures.Length; i++)
-					this.tallyFeatures[i] = new TallyFeat(ws[i]);
+					this.tallyFeatures[i] = new TallyFeature(ws[i]);
 			}
 		}
 	}

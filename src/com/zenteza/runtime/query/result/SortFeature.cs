@@ -1,6 +1,4 @@
 using System;
-using SortFeature0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SortFeature;
-using Direction1 = com.zenteza.runtime.query.SortFeature.Direction;
 
 namespace com.zenteza.runtime.query.result
 {
@@ -27,13 +25,13 @@ public class SortFeature:Feature
     }
     protected internal int direction;
     
-    protected internal SortFeature(SortFeature0 sortFeature):base(sortFeature.id, sortFeature.label)
+    protected internal SortFeature(com.zenteza.www._2003._11.oneStep.encodedTypes.SortFeature sortFeature):base(sortFeature.id, sortFeature.label)
     {
         direction = sortFeature.direction;
     }
     
     /// <summary> Enumerates the possible directions to sort with, ascending, descending, or default.</summary>
-    public class Direction : Direction1
+    public class Direction : com.zenteza.runtime.query.SortFeature.Direction
     {
     }
 }

@@ -1,15 +1,15 @@
 using System;
 using ArgumentError = com.zenteza.runtime.exception.ArgumentError;
 using WebServiceError = com.zenteza.runtime.exception.WebServiceError;
-using Bool0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedBool;
-using DateTime0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedDateTime;
-using Float0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedFloat;
-using Int0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedInt;
-using Text0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedText;
-using TextExtract0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedTextExtract;
-using Taxonomy0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedTaxonomy;
-using Link0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedLink;
-using ImageUrl0 = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedImageUrl;
+using SummarizedBool = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedBool;
+using SummarizedDateTime = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedDateTime;
+using SummarizedFloat = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedFloat;
+using SummarizedInt = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedInt;
+using SummarizedText = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedText;
+using SummarizedTextExtract = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedTextExtract;
+using SummarizedTaxonomy = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedTaxonomy;
+using SummarizedLink = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedLink;
+using SummarizedImageUrl = com.zenteza.www._2003._11.oneStep.encodedTypes.SummarizedImageUrl;
 
 namespace com.zenteza.runtime.query.result
 {
@@ -85,7 +85,7 @@ public abstract class Summarized
             return hasFalse == b.hasFalse && hasTrue == b.hasTrue;
         }
         
-        protected internal Bool(Bool0 val)
+        protected internal Bool(SummarizedBool val)
         {
             hasTrue = val.hasTrue;
             hasFalse = val.hasFalse;
@@ -138,7 +138,7 @@ public abstract class Summarized
             return min.Equals(t.min) && max.Equals(t.max);
         }
         
-        protected internal DateTime(DateTime0 val)
+        protected internal DateTime(SummarizedDateTime val)
         {
             try
             {
@@ -191,7 +191,7 @@ public abstract class Summarized
             return min == f.min && max == f.max;
         }
         
-        protected internal Float(Float0 val)
+        protected internal Float(SummarizedFloat val)
         {
             min = val.minValue;
             max = val.maxValue;
@@ -235,7 +235,7 @@ public abstract class Summarized
             return min == i.min && max == i.max;
         }
         
-        protected internal Int(Int0 val)
+        protected internal Int(SummarizedInt val)
         {
             min = val.minValue;
             max = val.maxValue;
@@ -297,7 +297,7 @@ public abstract class Summarized
             return areArraysEqual(strings, ((Text) obj).strings);
         }
         
-        protected internal Text(Text0 val)
+        protected internal Text(SummarizedText val)
         {
             strings = val.strings;
             isTruncated = Summarized.isTruncated(val.flags);
@@ -347,7 +347,7 @@ public abstract class Summarized
             return areArraysEqual(extracts, ((TextExtract) obj).extracts);
         }
         
-        protected internal TextExtract(TextExtract0 val)
+        protected internal TextExtract(SummarizedTextExtract val)
         {
             com.zenteza.www._2003._11.oneStep.encodedTypes.TextExtract[] x = val.extracts;
             extracts = new com.zenteza.runtime.query.result.TextExtract[x.Length];
@@ -400,7 +400,7 @@ public abstract class Summarized
             return areArraysEqual(taxonomies, ((Taxonomy) obj).taxonomies);
         }
         
-        protected internal Taxonomy(Taxonomy0 val)
+        protected internal Taxonomy(SummarizedTaxonomy val)
         {
             com.zenteza.www._2003._11.oneStep.encodedTypes.Taxonomy[] x = val.taxonomies;
             taxonomies = new com.zenteza.runtime.query.result.Taxonomy[x.Length];
@@ -448,7 +448,7 @@ public abstract class Summarized
             return areArraysEqual(links, ((Link) obj).links);
         }
         
-        protected internal Link(Link0 val)
+        protected internal Link(SummarizedLink val)
         {
             com.zenteza.www._2003._11.oneStep.encodedTypes.Link[] x = val.links;
             links = new com.zenteza.runtime.query.result.Link[x.Length];
@@ -501,7 +501,7 @@ public abstract class Summarized
             return areArraysEqual(imageUrls, ((ImageUrl) obj).imageUrls);
         }
         
-        protected internal ImageUrl(ImageUrl0 val)
+        protected internal ImageUrl(SummarizedImageUrl val)
         {
             com.zenteza.www._2003._11.oneStep.encodedTypes.ImageUrl[] x = val.imageUrls;
             imageUrls = new com.zenteza.runtime.query.result.ImageUrl[x.Length];
