@@ -1,5 +1,4 @@
 using com.zenteza.runtime.exception;
-using Constraints = com.zenteza.runtime.query.constraint.Constraint;
 
 namespace com.zenteza.runtime.query.constraint
 {
@@ -28,9 +27,9 @@ namespace com.zenteza.runtime.query.constraint
 			{				
 			}
 		}
-		public class e:Text
+		public class Eq:Text
 		{
-			public e(System.String feature, System.String val):base(feature, val, EQUAL, CLIENT)
+			public Eq(System.String feature, System.String val):base(feature, val, EQUAL, CLIENT)
 			{				
 			}
 		}
@@ -41,7 +40,7 @@ namespace com.zenteza.runtime.query.constraint
 				return val;
 			}
 		}
-		public override bool matches(Constraints c)
+		public override bool matches(Constraint c)
 		{
 			if (!base.matches(c))
 				return false;
