@@ -208,8 +208,7 @@ public class Connector{
          queryService.Timeout = _timeoutMsecs;
          queryService.Credentials = new System.Net.NetworkCredential(username, password);
 
-         SearchResult result = queryService.getSearchResult(cgi);
-         return result;
+         return queryService.getSearchResult(cgi);
       }
       catch (System.Web.Services.Protocols.SoapException e)
       {
@@ -235,9 +234,6 @@ public class Connector{
          else
             throw new WebServiceError(
                "OneStep server is not available or failed to process the request. Retry count exceeded, giving up.", e);
-      }
-      finally
-      {
       }
    }
 

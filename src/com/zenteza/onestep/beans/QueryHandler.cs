@@ -102,7 +102,7 @@ namespace com.zenteza.onestep.beans
             initLocalizationEnvironment();
             
             //load server addresses from the application settings: web.config
-            String servers = (String) ConfigurationSettings.AppSettings["servers"];
+            String servers = ConfigurationSettings.AppSettings["servers"];
             if (servers != null && servers.Length > 0)
             {
                 // parse server:port pairs
@@ -384,8 +384,6 @@ namespace com.zenteza.onestep.beans
         /// <summary> This method handles query 'execution' and transaction logging</summary>
         private QueryResult doActionQuery()
         {
-            long ts1 = Timer.now();
-            
             QueryResult qr = null;
             
             try
@@ -395,10 +393,6 @@ namespace com.zenteza.onestep.beans
             catch (System.Exception e)
             {
                 throw new LayoutsException("Web service error executing query: " + e.Message, e);
-            }
-            finally
-            {
-            
             }
             
             return qr;
@@ -832,7 +826,7 @@ namespace com.zenteza.onestep.beans
         private void initLocalizationEnvironment()
         {
             //set default language from the application settings
-            String defaultLang = (String)ConfigurationSettings.AppSettings["layoutLanguage"];
+            String defaultLang = ConfigurationSettings.AppSettings["layoutLanguage"];
             String layoutLanguage = defaultLang != null && !defaultLang.Equals("") ? defaultLang : "en";
             
             //Check the query parameter of 'ip_language', that should  override the default language value
@@ -847,7 +841,7 @@ namespace com.zenteza.onestep.beans
             
             //latin is the default code page in a layout.
             //the application settings have 'defaultEncoding' and if it's not empty value, we use it
-            String defaultEncoding = (String)ConfigurationSettings.AppSettings["defaultEncoding"];
+            String defaultEncoding = ConfigurationSettings.AppSettings["defaultEncoding"];
             Encoding code = defaultEncoding != null && !defaultEncoding.Equals("") ? Encoding.GetEncoding(defaultEncoding) : Encoding.GetEncoding("ISO-8859-1");
             Tools.DefaultEncName = code;
         }

@@ -274,8 +274,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					bool b = (bool) value;
-					return b;
+					return (bool) value;
 				}
 				
 			}
@@ -369,8 +368,7 @@ namespace com.zenteza.onestep.beans
 					float f = 0;
 					if (value is float)
 					{
-						float ff = (float) value;
-						f = (float) ff;
+						f = (float) value;
 					}
 					else if (value is double)
 					{
@@ -418,8 +416,7 @@ namespace com.zenteza.onestep.beans
 				get
 				{
 					EnsureNotSummarized();
-					int i = (int) value;
-					return i;
+					return (int) value;
 				}
 				
 			}
@@ -611,8 +608,7 @@ namespace com.zenteza.onestep.beans
 				{
 					EnsureNotSummarized();
 					Link li = (Link) value;
-					ValueHandler th = new ValueHandler(li.Anchor);
-					return th;
+					return new ValueHandler(li.Anchor);
 				}
 				
 			}
@@ -622,8 +618,7 @@ namespace com.zenteza.onestep.beans
 				{
 					EnsureNotSummarized();
 					Link l = (Link) value;
-					string h = l.Href;
-					return h;
+					return l.Href;
 				}
 				
 			}
@@ -682,8 +677,7 @@ namespace com.zenteza.onestep.beans
 				{
 					EnsureNotSummarized();
 					ImageUrl imgurl = (ImageUrl) value;
-					string s = imgurl.Src;
-					return s;
+					return imgurl.Src;
 				}
 				
 			}

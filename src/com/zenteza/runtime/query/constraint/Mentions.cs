@@ -110,12 +110,12 @@ namespace com.zenteza.runtime.query.constraint
 						}
 						else if (p0 != - 1)
 							p1 = k;
-					int x = System.Convert.ToInt32(term.Substring(p0, (p1) - (p0)));
+					int x = System.Convert.ToInt32(term.Substring(p0, p1 - p0));
 					if ((x - i) > 1)
 						lastTermIsAnded = false; 
 					bool anded = p0 > 0 && tchars[p0 - 1] == '_';
 					bool last = tchars.Length > 1 && tchars[tchars.Length - 1] == '_';
-					bool isAnded = (term.Length > 0 && term[0] == '+') ? true : false;
+					bool isAnded = term.Length > 0 && term[0] == '+';
 
 					if (((termsList.Count == 0 || anded == true) || lastTermIsAnded == false))
 					{
@@ -165,7 +165,7 @@ namespace com.zenteza.runtime.query.constraint
 					}
 					else if (p0 != - 1)
 						p1 = k;
-				int x = System.Convert.ToInt32(token.Substring(p0, (p1) - (p0)));
+				int x = System.Convert.ToInt32(token.Substring(p0, p1 - p0));
 				if (decision == false)
 				{
 					int index = allTerms.Add(slist[x]);

@@ -124,7 +124,7 @@ namespace com.zenteza.runtime.query.constraint
 				int p = state.IndexOf(':');
 				if (p == - 1)
 					throw new ArgumentError(state + ": invalid constraint state");
-				System.String type = state.Substring(0, (p) - (0));
+				System.String type = state.Substring(0, p);
 				if (!type.Equals(LT_GT) && !type.Equals(LT_GTE) && !type.Equals(LTE_GT) && !type.Equals(LTE_GTE))
 					throw new ArgumentError(state + ": invalid Numeric constraint state " + "type");
 				System.String[] fields = Tools.split(state.Substring(p + 1), SEP);
@@ -188,7 +188,7 @@ namespace com.zenteza.runtime.query.constraint
 			int p = state.IndexOf(':');
 			if (p == - 1)
 				throw new ArgumentError(state + ": invalid constraint state");
-			System.String type = state.Substring(0, (p) - (0));
+			System.String type = state.Substring(0, p);
 			if (!type.Equals("n"))
 				return Range.newInstance(state);
 			System.String[] fields = Tools.split(state.Substring(p + 1), SEP);

@@ -49,7 +49,7 @@ namespace com.zenteza.runtime.query.constraint
 			int p = state.IndexOf(':');
 			if (p == - 1)
 				throw new ArgumentError(state + ": invalid constraint state");
-			System.String type = state.Substring(0, (p) - (0));
+			System.String type = state.Substring(0, p);
 			if (!type.Equals("t"))
 				throw new ArgumentError(state + ": invalid Taxonomy constraint state " + "type");
 			System.String[] fields = Tools.split(state.Substring(p + 1), SEP);
@@ -76,15 +76,14 @@ namespace com.zenteza.runtime.query.constraint
 			}
 			int endIndex = s.Length - 1;
 			if (s[endIndex] == delim)
-				s = s.Substring(0, (endIndex) - (0));
+				s = s.Substring(0, endIndex);
 			
 			// Unescape delim: \\<delim> -> <delim><delim>
 			// "::" denotes an actual comp with a delim
 			// exception is delim:delim is not an empty comp
 			
 			
-			char[] buf = s.Replace("\\:", "::").ToCharArray();
-			return Tools.split(new System.String(buf), delim.ToString());
+			return Tools.split(s.Replace("\\:", "::"), delim.ToString());
 		}
 		
 		protected internal static System.String join(System.String[] array)

@@ -64,7 +64,7 @@ namespace com.zenteza.runtime.query.constraint
 			int p = state.IndexOf(':');
 			if (p == - 1)
 				throw new ArgumentError(state + ": invalid constraint state");
-			System.String type = state.Substring(0, (p) - (0));
+			System.String type = state.Substring(0, p);
 			if (!type.Equals(TYPE))
 				throw new ArgumentError(state + ": invalid Text constraint state " + "type");
 			System.String[] fields = Tools.split(state.Substring(p + 1), SEP);

@@ -44,10 +44,10 @@ public class Link
         Link l = (Link) obj;
         if (!anchor.Equals(l.anchor)) return false;
         
-        if ((System.Object) href == (System.Object) l.href)
+        if (href == l.href)
             return true;
         
-        if (((System.Object) href == null) != ((System.Object) l.href == null))
+        if ((href == null) != (l.href == null))
             return false;
         return href.Equals(l.href);
     }

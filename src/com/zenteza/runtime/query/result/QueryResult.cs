@@ -71,7 +71,7 @@ public class QueryResult
     {
         get
         {
-            return (System.Object) redirectLocation == null?System.String.Empty:redirectLocation;
+            return redirectLocation == null?System.String.Empty:redirectLocation;
         }
         
     }

@@ -261,7 +261,7 @@ public class ResultSet
     {
         get
         {
-            return (System.Object) htmlBizRuleTitle == null?"":htmlBizRuleTitle;
+            return htmlBizRuleTitle == null?"":htmlBizRuleTitle;
         }
         
     }
@@ -295,7 +295,7 @@ public class ResultSet
                 a = s.IndexOf(">");
             if (a == - 1)
                 return link;
-            System.String subs = s.Substring(0, (a)-(0));
+            System.String subs = s.Substring(0, a);
             System.Collections.Hashtable queryParams = new System.Collections.Hashtable();
             foreach (System.String pair in Tools.split(subs.Substring(1), "&"))
             {
@@ -320,7 +320,7 @@ public class ResultSet
             
             System.String tid = queryParams["tid"].ToString();
             System.String qid = tid.Substring(tid.LastIndexOf('r') + 1);
-            System.String hrefbase = link.Substring(0, (redirectIndex) - (0));
+            System.String hrefbase = link.Substring(0, redirectIndex);
             newstring.Append(hrefbase);
             bool needquotes = !(hrefbase[hrefbase.Length - 1] == '\"');
             if (needquotes)
@@ -329,7 +329,7 @@ public class ResultSet
             if (needquotes)
                 newstring.Append("\"");
             int tailIndex = redirectIndex + a;
-            newstring.Append(link.Substring(tailIndex, (link.Length) - (tailIndex)));
+            newstring.Append(link.Substring(tailIndex, link.Length - tailIndex));
         }
         return newstring.ToString();
     }
@@ -340,23 +340,23 @@ public class ResultSet
     
     private System.String fixupRedirectLinksInSidebar(System.String findVal, System.String excludeVal)
     {
-        if ((System.Object) htmlBizRule == null || (System.Object) htmlBizRuleJavaScriptFunctionCall == null || (flags & Flags.HTML_BUSINESS_RULE_LOG_CLICK_THROUGHS) == 0)
+        if (htmlBizRule == null || htmlBizRuleJavaScriptFunctionCall == null || (flags & Flags.HTML_BUSINESS_RULE_LOG_CLICK_THROUGHS) == 0)
             return htmlBizRule;
         System.Text.StringBuilder newHtmlBizRule = new System.Text.StringBuilder();
         int index = 0;
         int a = 0;
         for (; index < htmlBizRule.Length - 3; index++)
         {
-            System.String s = htmlBizRule.Substring(index, (1) - (0));
-            if (System.String.Compare(htmlBizRule.Substring(index, (index + 3) - (index)), "<a ", true) == 0)
+            System.String s = htmlBizRule.Substring(index, 1);
+            if (System.String.Compare(htmlBizRule.Substring(index, 3), "<a ", true) == 0)
             {
                 a = index;
                 System.String s1 = "";
                 for (; a <= htmlBizRule.Length - 4; a++)
                 {
-                    if (System.String.Compare(htmlBizRule.Substring(a, (a + 4) - (a)), "</a>", true) != 0)
+                    if (System.String.Compare(htmlBizRule.Substring(a, 4), "</a>", true) != 0)
                     {
-                        s1 = s1 + System.Convert.ToChar(htmlBizRule.Substring(a, (a + 1) - (a)));
+                        s1 = s1 + System.Convert.ToChar(htmlBizRule.Substring(a, 1));
                         continue;
                     }
                     
@@ -376,7 +376,7 @@ public class ResultSet
             newHtmlBizRule.Append(s);
         }
         
-        newHtmlBizRule.Append(htmlBizRule.Substring(index, (htmlBizRule.Length) - (index)));
+        newHtmlBizRule.Append(htmlBizRule.Substring(index, htmlBizRule.Length - index));
         return newHtmlBizRule.ToString();
     }
     
