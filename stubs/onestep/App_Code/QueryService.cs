@@ -55,7 +55,7 @@ public class Search
     // The page encodes the state in UTF-8, its defaultEncoding: the state is read and answered in the same.
     static Search()
     {
-        Tools.DefaultEncName = Encoding.UTF8;
+        Tools.DefaultEncoding = Encoding.UTF8;
     }
 
     public Search(string state)

@@ -13,12 +13,12 @@ namespace com.zenteza.runtime {
 				return ver.ToString();
 			}
 		}
-		public static Encoding DefaultEncName
+		public static Encoding DefaultEncoding
 		{	get {
-				return dfltEncName;
+				return defaultEncoding;
 			}
 			set {
-				dfltEncName = value;
+				defaultEncoding = value;
 			}
 		}
         
@@ -263,7 +263,7 @@ namespace com.zenteza.runtime {
 		}
 		public static string urlEncode(string s)
 		{
-		  return urlEncode(s, dfltEncName);
+		  return urlEncode(s, defaultEncoding);
 		}
 		public static string urlEncode(string s, Encoding enc)
 		{
@@ -273,14 +273,14 @@ namespace com.zenteza.runtime {
 		}
 		public static string urlDecode(string s)
 		{
-		  return urlDecode(s, dfltEncName);
+		  return urlDecode(s, defaultEncoding);
 		}
 		public static string urlDecode(string s, Encoding enc)
 		{
 		  return HttpUtility.UrlDecode(s, enc);
 		}
         
-		private static Encoding dfltEncName = Encoding.ASCII;
+		private static Encoding defaultEncoding = Encoding.ASCII;
 		private static char[] escapeChars = { '\\', '\'', '\"', '\r', '\n' };
 		private static string[] replaceWith = { "\\\\", "\\\'", "\\\"", "\\r", "\\n" };
 	}

@@ -665,10 +665,10 @@ namespace com.zenteza.onestep.beans
                 int newColumnNumber = 0;
                 for (int i = 0; i < columns.Length; i++)
                 {
-                    System.String origIPdata = columns[i];
-                    if (!origIPdata.Equals(removeColumnValue))
+                    System.String column = columns[i];
+                    if (!column.Equals(removeColumnValue))
                     {
-                        newColumns[newColumnNumber++] = origIPdata;
+                        newColumns[newColumnNumber++] = column;
                     }
                 }
                 query.AddColumnFeatures = newColumns;
@@ -843,7 +843,7 @@ namespace com.zenteza.onestep.beans
             //the application settings have 'defaultEncoding' and if it's not empty value, we use it
             String defaultEncoding = ConfigurationSettings.AppSettings["defaultEncoding"];
             Encoding code = defaultEncoding != null && !defaultEncoding.Equals("") ? Encoding.GetEncoding(defaultEncoding) : Encoding.GetEncoding("ISO-8859-1");
-            Tools.DefaultEncName = code;
+            Tools.DefaultEncoding = code;
         }
     }
 }

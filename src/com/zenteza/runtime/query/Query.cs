@@ -216,7 +216,7 @@ namespace com.zenteza.runtime.query
       /// <summary>
       /// Removes a term from a Mentions constraint.
       /// <p/>
-      /// Each query may contain a constraint where 'mentions' a word, or wordc.In addition to this
+      /// Each query may contain a constraint where 'mentions' a word, or words. In addition to this
       /// a query (typically a query instigated from the expandDrillDownFeature (like a facet)) may also ask the server to
       /// explicitly remove a term from a mentions constraint.
       /// </summary>
@@ -939,8 +939,8 @@ namespace com.zenteza.runtime.query
             {
                string s = o.ToString();
                // NB: more tid values will be appended in Connector.createSearchResult as necessary.
-               string j = "t" + s.Substring(1) + "r" + logNrow;
-               sb.Append("&tid=" + j);
+               string tid = "t" + s.Substring(1) + "r" + logNrow;
+               sb.Append("&tid=" + tid);
             }
          }
 

@@ -90,25 +90,25 @@ namespace com.zenteza.runtime.query.constraint
         {
             if (0 == disjunction.Count)
                 return;
-            IList tmp1 = new ArrayList();
-            IList tmp3;
+            IList emptied = new ArrayList();
+            IList culled;
             foreach (Disjunction d in this) 
             {
-                tmp3 = new ArrayList();
+                culled = new ArrayList();
                 foreach (Constraint c in d) 
                 {
                     foreach (Constraint c1 in disjunction) 
                     {
                         if (c.matches(c1))
-                            tmp3.Add(c);
+                            culled.Add(c);
                     }
                 }
-                foreach (Constraint c in tmp3) 
+                foreach (Constraint c in culled) 
                     d.Remove(c);
                 if (0 == d.Count)
-                    tmp1.Add(d);
+                    emptied.Add(d);
             }
-            foreach (Disjunction d in tmp1) 
+            foreach (Disjunction d in emptied) 
                 Remove(d);
         }
 

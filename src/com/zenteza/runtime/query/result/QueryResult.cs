@@ -130,8 +130,8 @@ public class QueryResult
         {
             com.zenteza.www._2003._11.oneStep.encodedTypes.ResultSet[] inResultSets = result.resultSets;
             resultSets = new ResultSet[inResultSets.Length];
-            ArrayList list1 = new ArrayList();
-            ArrayList list2 = new ArrayList();
+            ArrayList directList = new ArrayList();
+            ArrayList otherList = new ArrayList();
             for (int i = 0; i < resultSets.Length; i++)
             {
                 ResultSet rset = new ResultSet(inResultSets[i]);
@@ -146,16 +146,16 @@ public class QueryResult
                     else
                     {
                         logger.Warn("Multiple result sets with rank=1 were produced by the backend server. " + "Using the first one as a main results set.");
-                        list2.Insert(QueryResult.getGreaterRankIndex(list2, rset.Rank), rset);
+                        otherList.Insert(QueryResult.getGreaterRankIndex(otherList, rset.Rank), rset);
                     }
                 }
                 else if (rset.QueryType.StartsWith("zenteza:direct"))
-                    list1.Insert(QueryResult.getGreaterRankIndex(list1, rset.Rank), rset);
+                    directList.Insert(QueryResult.getGreaterRankIndex(directList, rset.Rank), rset);
                 else
-                    list2.Insert(QueryResult.getGreaterRankIndex(list2, rset.Rank), rset);
+                    otherList.Insert(QueryResult.getGreaterRankIndex(otherList, rset.Rank), rset);
             }
-            directResultSets = (ResultSet[]) list1.ToArray(typeof(ResultSet));
-            otherResultSets = (ResultSet[]) list2.ToArray(typeof(ResultSet));
+            directResultSets = (ResultSet[]) directList.ToArray(typeof(ResultSet));
+            otherResultSets = (ResultSet[]) otherList.ToArray(typeof(ResultSet));
             
             KeyValPair[] kvp_hooks = result.hooks;
             if (kvp_hooks != null)
