@@ -243,13 +243,8 @@ namespace com.zenteza.onestep.beans
 			protected internal System.Object value;
 			protected internal bool summarized;
 			
-			private void  InitBlock()
-			{
-			}
-			
 			public BaseValue(System.Object obj, bool summarized)
 			{
-				InitBlock();
 				this.value = obj;
 				this.summarized = summarized;
 			}
@@ -299,12 +294,8 @@ namespace com.zenteza.onestep.beans
 				
 			}
 			
-			private void  InitBlock()
-			{
-			}
 			public BooleanValue(System.Object obj, bool summarized):base(obj, summarized)
 			{
-				InitBlock();
 			}
 		}
 		
@@ -349,12 +340,8 @@ namespace com.zenteza.onestep.beans
 				
 			}
 			
-			private void  InitBlock()
-			{
-			}
 			public DateTimeValue(System.Object obj, bool summarized):base(obj, summarized)
 			{
-				InitBlock();
 			}
 		}
 		
@@ -400,12 +387,8 @@ namespace com.zenteza.onestep.beans
 				
 			}
 			
-			private void  InitBlock()
-			{
-			}
 			public FloatValue(System.Object obj, bool summarized):base(obj, summarized)
 			{
-				InitBlock();
 			}
 		}
 		
@@ -441,12 +424,8 @@ namespace com.zenteza.onestep.beans
 				
 			}
 			
-			private void  InitBlock()
-			{
-			}
 			public IntValue(System.Object obj, bool summarized):base(obj, summarized)
 			{
-				InitBlock();
 			}
 		}
 		
@@ -486,12 +465,8 @@ namespace com.zenteza.onestep.beans
 				
 			}
 			
-			private void  InitBlock()
-			{
-			}
 			public TextValue(System.Object obj, bool summarized):base(obj, summarized)
 			{
-				InitBlock();
 			}
 		}
 		
@@ -541,12 +516,8 @@ namespace com.zenteza.onestep.beans
 				
 			}
 			
-			private void  InitBlock()
-			{
-			}
 			public TextExtractValue(System.Object obj, bool summarized):base(obj, summarized)
 			{
-				InitBlock();
 			}
 		}
 		
@@ -591,12 +562,8 @@ namespace com.zenteza.onestep.beans
 				
 			}
 			
-			private void  InitBlock()
-			{
-			}
 			public TaxonomyValue(System.Object obj, bool summarized):base(obj, summarized)
 			{
-				InitBlock();
 			}
 		}
 		
@@ -646,12 +613,8 @@ namespace com.zenteza.onestep.beans
 			}
 			private bool logClickThrough = false;
 			
-			private void  InitBlock()
-			{
-			}
 			public LinkValue(System.Object obj, bool summarized, bool logClickThrough):base(obj, summarized)
 			{
-				InitBlock();
 				this.logClickThrough = logClickThrough;
 			}
 		}
@@ -696,12 +659,8 @@ namespace com.zenteza.onestep.beans
 				
 			}
 			
-			private void  InitBlock()
-			{
-			}
 			public ImageUrlValue(System.Object obj, bool summarized):base(obj, summarized)
 			{
-				InitBlock();
 			}
 		}
 		
@@ -717,12 +676,8 @@ namespace com.zenteza.onestep.beans
 				
 			}
 			
-			private void  InitBlock()
-			{
-			}
 			public CustomValue(System.Object obj, bool summarized):base(obj, summarized)
 			{
-				InitBlock();
 			}
 		}
 		

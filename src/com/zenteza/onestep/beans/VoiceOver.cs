@@ -203,13 +203,8 @@ namespace com.zenteza.onestep.beans
 			private string id;
 			private ValueHandler handler;
 			
-			private void  InitBlock()
-			{
-			}
-			
 			public Item(Constraint constr, System.Collections.ArrayList features)
 			{
-				InitBlock();
 				handler = new ValueHandler(constr.Value);
 				handler.InitConstraint(constr, false);
 				label = constr.Id;
