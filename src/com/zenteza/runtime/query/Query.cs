@@ -1184,7 +1184,7 @@ namespace com.zenteza.runtime.query
                parameters.Remove(key);
          }
          for (; i < array.Length; i++)
-            parameters["" + keyPrefix + i] = array[i] + extra;
+            parameters[keyPrefix + i] = array[i] + extra;
       }
 
       protected internal virtual string[] getParamArray(string keyPrefix)

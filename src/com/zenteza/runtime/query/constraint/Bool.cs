@@ -43,7 +43,7 @@ namespace com.zenteza.runtime.query.constraint
             if (indx == -1)
                 throw new ArgumentError(state + ": invalid constraint state");
             String type = state.Substring(0, indx);
-            if (!type.Equals("b"))
+            if (!type.Equals(TYPE))
                 throw new ArgumentError(state + ": invalid Bool constraint state type");
             String[] f = Tools.split(state.Substring(indx + 1), SEP);
             if (f.Length != 3) 
@@ -51,7 +51,7 @@ namespace com.zenteza.runtime.query.constraint
             return new Bool(f[1], booleanValue(f[2]), intValue(f[0]));
         }
 
-        protected internal Bool(String feature, bool val, int flags) : base("b", feature, flags)
+        protected internal Bool(String feature, bool val, int flags) : base(TYPE, feature, flags)
         {
             this.val = val;
         }

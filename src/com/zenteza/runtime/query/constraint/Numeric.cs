@@ -11,37 +11,37 @@ namespace com.zenteza.runtime.query.constraint
 
 		public class Eq:Numeric
 		{
-			public Eq(System.String feature, double val):base(feature, val, ":eq", null, CLIENT)
+			public Eq(System.String feature, double val):base(feature, val, EQ, null, CLIENT)
 			{				
 			}
 		}
 		public class Neq:Numeric
 		{
-			public Neq(System.String feature, double val):base(feature, val, ":neq", null, CLIENT)
+			public Neq(System.String feature, double val):base(feature, val, NEQ, null, CLIENT)
 			{
 			}
 		}
 		public class Lt:Numeric
 		{
-			public Lt(System.String feature, double val):base(feature, val, ":<", null, CLIENT)
+			public Lt(System.String feature, double val):base(feature, val, LT, null, CLIENT)
 			{
 			}
 		}
 		public class Lte:Numeric
 		{
-			public Lte(System.String feature, double val):base(feature, val, ":lte", null, CLIENT)
+			public Lte(System.String feature, double val):base(feature, val, LTE1, null, CLIENT)
 			{
 			}
 		}
 		public class Gt:Numeric
 		{
-			public Gt(System.String feature, double val):base(feature, val, ":>", null, CLIENT)
+			public Gt(System.String feature, double val):base(feature, val, GT, null, CLIENT)
 			{
 			}
 		}
 		public class Gte:Numeric
 		{
-			public Gte(System.String feature, double val):base(feature, val, ":gte", null, CLIENT)
+			public Gte(System.String feature, double val):base(feature, val, GTE1, null, CLIENT)
 			{
 			}
 		}
@@ -189,7 +189,7 @@ namespace com.zenteza.runtime.query.constraint
 			if (p == - 1)
 				throw new ArgumentError(state + ": invalid constraint state");
 			System.String type = state.Substring(0, p);
-			if (!type.Equals("n"))
+			if (!type.Equals(TYPE))
 				return Range.newInstance(state);
 			System.String[] fields = Tools.split(state.Substring(p + 1), SEP);
 			if (fields.Length < 4 || fields.Length > 5)

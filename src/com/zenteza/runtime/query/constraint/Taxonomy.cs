@@ -50,7 +50,7 @@ namespace com.zenteza.runtime.query.constraint
 			if (p == - 1)
 				throw new ArgumentError(state + ": invalid constraint state");
 			System.String type = state.Substring(0, p);
-			if (!type.Equals("t"))
+			if (!type.Equals(TYPE))
 				throw new ArgumentError(state + ": invalid Taxonomy constraint state " + "type");
 			System.String[] fields = Tools.split(state.Substring(p + 1), SEP);
 			if (fields.Length != 4)
