@@ -19,6 +19,7 @@ public class ConstraintTests
     [InlineData("n:3//price//:>//1//cheap")]
     [InlineData("n2:3//price//0//1//Under 1")]
     [InlineData("t:3//:ssl//aisle//:Food:Fruit")]
+    [InlineData("t:3//:ssl//aisle//:Tools\\:")]
     [InlineData("s:3;name;:ss;apple")]
     [InlineData("s:3;name;:ssl;app;0")]
     [InlineData("w:3//score//top//10//1")]
@@ -73,6 +74,8 @@ public class ConstraintTests
         Assert.False(red.matches(Constraint.newInstance("e:3//colour//:neq//Red")));
         Assert.False(red.matches(Constraint.newInstance("e:3//paint//:eq//Red")));
         Assert.False(red.matches(Constraint.newInstance("x:3//colour")));
+        Assert.False(red.Equals(null));
+        Assert.False(Constraint.newInstance("s:3;name;:ssl;app").matches(Constraint.newInstance("s:3;name;:ssl;app;0")));
         Assert.True(Constraint.newInstance("dt:3//made//:eq//2024.5.1").matches(Constraint.newInstance("dt3:3//made//2024.5.1//2024.5.1")));
         Assert.True(Constraint.newInstance("dt3:3//made//2024.5.1//2024.5.1").matches(Constraint.newInstance("dt:3//made//:eq//2024.5.1")));
         Assert.False(Constraint.newInstance("n2:3//price//0//1").matches(Constraint.newInstance("n3:3//price//0//1")));
@@ -83,6 +86,10 @@ public class ConstraintTests
     {
         Conjunction conjunction = new Conjunction("e:3//colour//:eq//Red.e:3//colour//:eq//Green&c1=n2:3//price//0//1");
         Assert.Equal(2, conjunction.Count);
+        string eleven = "n2:3//price//0//1";
+        for (int i = 1; i <= 10; i++)
+            eleven += "&c" + i + "=n2:3//price//" + i + "//" + (i + 1);
+        Assert.Equal("n2:3//price//10//11", new Conjunction(eleven)[10].ToString());
 
         conjunction.merge(new Conjunction("e:3//colour//:eq//Red"));
         Assert.Equal("e:3//colour//:eq//Green", conjunction[0].ToString());

@@ -17,7 +17,7 @@ namespace com.zenteza.runtime.query.constraint
                 return;
             String[] splt = Tools.split(state, "&c");
             for (int i = 0 ; i < splt.Length ; i++) {
-                String substate = 0 < i ? splt[i].Substring(2) : splt[i];
+                String substate = 0 < i ? splt[i].Substring(splt[i].IndexOf('=') + 1) : splt[i];
                 Add(Disjunction.newInstance(substate));
             }
         }

@@ -155,7 +155,7 @@ namespace com.zenteza.runtime.query.constraint
 
         public override bool Equals(Object o)
         {
-            return ToString().Equals(o.ToString());
+            return o != null && ToString().Equals(o.ToString());
         }
 
         public virtual String getDisplayPrefix()

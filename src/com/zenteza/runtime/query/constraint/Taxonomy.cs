@@ -75,7 +75,7 @@ namespace com.zenteza.runtime.query.constraint
 					return new System.String[0];
 			}
 			int endIndex = s.Length - 1;
-			if (s[endIndex] == delim)
+			if (s[endIndex] == delim && (endIndex == 0 || s[endIndex - 1] != '\\'))
 				s = s.Substring(0, endIndex);
 			
 			// Unescape delim: \\<delim> -> <delim><delim>

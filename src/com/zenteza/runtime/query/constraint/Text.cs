@@ -45,7 +45,7 @@ namespace com.zenteza.runtime.query.constraint
 			if (!base.matches(c))
 				return false;
 			Text t = (Text) c;
-			return val.Equals(t.val) && op.Equals(t.op);
+			return val.Equals(t.val) && op.Equals(t.op) && isSensitive == t.isSensitive;
 		}
 		
 		public override System.String ToString()
