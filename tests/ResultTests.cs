@@ -73,7 +73,10 @@ public class ResultTests
         text.key = "v0";
         text.value = "apple";
         main.queryInfo = new[] { text };
-        main.flags = 16;
+        main.flags = 16 | 8;
+        main.htmlBizRule = "<a href=\"/redirect.html\">Sale</a> <a href=\"?redirect&tid=N1r7&feature=f&target=t\">Go</a>";
+        main.voiceover = new ET.Voiceover();
+        main.voiceover.stopwords = new[] { "the" };
         main.pageContext = new ET.PageContext();
         main.pageContext.currentPage = 1;
         main.pageContext.totalPages = 3;
@@ -109,6 +112,12 @@ public class ResultTests
         Assert.Equal("", result.RedirectLocation);
         Assert.Empty(rs.DrillDown);
         Assert.Empty(rs.DrillSideways);
+        rs.HtmlBizRuleJavaScriptFunctionCall = "go(";
+        Assert.Equal("<a href=\"/redirect.html\">Sale</a> <a href=\"go('7', 'f', 't')\">Go</a>", rs.HtmlBizRule);
+        rs.Voiceover.Stopwords[0] = "a";
+        Assert.Equal("the", main.voiceover.stopwords[0]);
+        ResultSet untyped = new QueryResult(Search(ResultSet(2, null))).OtherResultSets[0];
+        Assert.False(untyped.IsDirectNav || untyped.IsDirectAnswer);
     }
 
     [Fact]
@@ -251,7 +260,8 @@ public class ResultTests
 
         Assert.Throws<WebServiceError>(() => new QueryResult(Search(ResultSet(1, "zenteza:precise", Meta("a", 4, 2048)))));
         Assert.Throws<WebServiceError>(() => new QueryResult(Search(ResultSet(1, "zenteza:precise", Meta("a", 4, 8192)))));
-        Assert.Throws<WebServiceError>(() => new QueryResult(Search(ResultSet(1, "zenteza:precise", Meta("a", 4, 1024 | 2048), Meta("b", 4, 1024 | 2048)))));
+        WebServiceError both = Assert.Throws<WebServiceError>(() => new QueryResult(Search(ResultSet(1, "zenteza:precise", Meta("x", 4, 0), Meta("a", 4, 1024 | 2048), Meta("b", 4, 1024 | 2048)))));
+        Assert.Contains("\"a\"", both.Message);
         Assert.Throws<WebServiceError>(() => new QueryResult(Search(ResultSet(1, "zenteza:precise", Meta("a", 4, 4096 | 8192), Meta("b", 4, 4096 | 8192)))));
     }
 }

@@ -198,7 +198,7 @@ namespace com.zenteza.runtime {
 		}
 		public static string[] Clone(string[] source)
 		{
-			return source == null ? new string[0] : source;
+			return copy(source);
 		}
 		public static string[] copy(string[] source)
 		{

@@ -149,7 +149,7 @@ public class QueryResult
                         otherList.Insert(QueryResult.getGreaterRankIndex(otherList, rset.Rank), rset);
                     }
                 }
-                else if (rset.QueryType.StartsWith("zenteza:direct"))
+                else if (rset.QueryType != null && rset.QueryType.StartsWith("zenteza:direct"))
                     directList.Insert(QueryResult.getGreaterRankIndex(directList, rset.Rank), rset);
                 else
                     otherList.Insert(QueryResult.getGreaterRankIndex(otherList, rset.Rank), rset);

@@ -94,7 +94,7 @@ public class ResultSet
     {
         get
         {
-            return QueryType.Equals("zenteza:direct navigation");
+            return "zenteza:direct navigation".Equals(QueryType);
         }
         
     }
@@ -135,7 +135,7 @@ public class ResultSet
     {
         get
         {
-            return QueryType.Equals("zenteza:direct answer");
+            return "zenteza:direct answer".Equals(QueryType);
         }
         
     }
@@ -331,7 +331,7 @@ public class ResultSet
             int tailIndex = redirectIndex + a;
             newstring.Append(link.Substring(tailIndex, link.Length - tailIndex));
         }
-        return newstring.ToString();
+        return redirectIndex == - 1 ? link : newstring.ToString();
     }
     
     /// <summary> Method to alter HTML fragment to track clicks
@@ -780,7 +780,7 @@ public class ResultSet
                 // consistency check: no more than one VIEW_BY_SELECTED
                 if (viewBySelected != - 1)
                 {
-                    throw new WebServiceError("Inconsistent feature option: \"" + featureOptions[viewBySelected].id + "\" [" + viewBySelected + "] and \"" + featureOptions[i].id + "\" [" + i + "] are both " + "VIEW_BY_SELECTED");
+                    throw new WebServiceError("Inconsistent feature option: \"" + ((FeatureMetaData) viewByOptions1[viewBySelected]).Id + "\" [" + viewBySelected + "] and \"" + featureOptions[i].id + "\" [" + i + "] are both " + "VIEW_BY_SELECTED");
                 }
                 
                 viewBySelected = viewByOptions1.Count - 1;
@@ -798,7 +798,7 @@ public class ResultSet
                 // consistency check: no more than one SUMMARIZEBYSELECTED
                 if (summarizeBySelected != - 1)
                 {
-                    throw new WebServiceError("Inconsistent feature option: \"" + featureOptions[summarizeBySelected].id + "\" [" + summarizeBySelected + "] and \"" + featureOptions[i].id + "\" [" + i + "] are both " + "SUMMARIZE_BY_SELECTED");
+                    throw new WebServiceError("Inconsistent feature option: \"" + ((FeatureMetaData) summarizedByOptions1[summarizeBySelected]).Id + "\" [" + summarizeBySelected + "] and \"" + featureOptions[i].id + "\" [" + i + "] are both " + "SUMMARIZE_BY_SELECTED");
                 }
                 
                 summarizeBySelected = summarizedByOptions1.Count - 1;
