@@ -16,7 +16,7 @@ public class QueryStateTests
     public void QueryBuiltThroughItsMembersSerializesToAStateThatParsesBackToTheSameSettings()
     {
         Query q = connector.createQuery();
-        q.Text = "red apple";
+        q.Text = "crème apple";
         q.RowsPerPage = 20;
         q.PageNumber = 2;
         q.PrimarySortByFeature = new SortFeature("price", SortFeature.Direction.DESCENDING);
@@ -30,7 +30,7 @@ public class QueryStateTests
 
         Query back = connector.createQuery(q.State);
 
-        Assert.Equal("red apple", back.Text);
+        Assert.Equal("crème apple", back.Text);
         Assert.Equal(20, back.RowsPerPage);
         Assert.Equal(2, back.PageNumber);
         Assert.Equal("price", back.PrimarySortByFeature.Id);

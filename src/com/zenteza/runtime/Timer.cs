@@ -18,7 +18,8 @@ namespace com.zenteza.runtime
         public static void setUniqueThreadName()
         {
             if (Thread.CurrentThread.Name == null)
-                Thread.CurrentThread.Name = random.Next().ToString();
+                lock (random)
+                    Thread.CurrentThread.Name = random.Next().ToString();
         }
 
         public static Int64 now()

@@ -280,7 +280,7 @@ namespace com.zenteza.runtime {
 		  return HttpUtility.UrlDecode(s, enc);
 		}
         
-		private static Encoding defaultEncoding = Encoding.ASCII;
+		private static Encoding defaultEncoding = Encoding.UTF8;
 		private static char[] escapeChars = { '\\', '\'', '\"', '\r', '\n' };
 		private static string[] replaceWith = { "\\\\", "\\\'", "\\\"", "\\r", "\\n" };
 	}
