@@ -65,6 +65,26 @@ public class ExecuteTests
         Assert.Throws<WebServiceError>(() => single.execute(single.createQuery()));
     }
 
+    class DeadServers : Connector
+    {
+        public DeadServers() : base(new ArrayList { Dead, "127.0.0.1:2", "127.0.0.1:3" }, 10, 0) {}
+
+        public int ResurrectAll()
+        {
+            while (hasActiveServers())
+                setCurrentServerAsDead();
+            System.Threading.Thread.Sleep(10);
+            resurrectOldDeadServers();
+            return _activeServers.Count;
+        }
+    }
+
+    [Fact]
+    public void EveryDeadServerPastItsRetryIntervalIsResurrected()
+    {
+        Assert.Equal(3, new DeadServers().ResurrectAll());
+    }
+
     [Fact]
     public void ASoapFaultIsAWebServiceErrorWithoutShopping()
     {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Runtime.CompilerServices;
 
 using log4net;
 
@@ -244,6 +245,7 @@ public class Connector{
 
    public virtual ZenteZaServer ActiveServer
    {
+      [MethodImpl(MethodImplOptions.Synchronized)]
       get
       {
          if (!hasActiveServers())
@@ -286,6 +288,7 @@ public class Connector{
       }
    }
 
+   [MethodImpl(MethodImplOptions.Synchronized)]
    protected internal virtual void setCurrentServerAsDead()
    {
       if (_ptrActive >= 0)
@@ -307,6 +310,7 @@ public class Connector{
       }	
    }
 
+   [MethodImpl(MethodImplOptions.Synchronized)]
    protected internal virtual void resurrectOldDeadServers()
    {
       _ptrDead = 0;
@@ -315,7 +319,8 @@ public class Connector{
          ZenteZaServer s = (ZenteZaServer) _deadServers[_ptrDead];
          if (System.DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond - s.deathTime > _retryMsecs)
             resurrectCurrentDeadServer();
-         _ptrDead++;
+         else
+            _ptrDead++;
       }
    }
 }
