@@ -117,6 +117,15 @@ public class PageTests
         Assert.Contains("rows 1 to 4 of 4", Get(Page + "?ip_text=apple&ip_server=127.0.0.1:1"));
     }
 
+    [Fact]
+    public void AColumnIsAddedAndRemovedAndRemovingOneNotShownKeepsThePage()
+    {
+        string added = Follow(Get(Page + "?ip_text=apple"), "add Year");
+        Assert.Contains("Year", Part(added, "results"));
+        Assert.DoesNotContain("Year", Part(Follow(added, "remove Year"), "results"));
+        Assert.Contains("rows 1 to 4 of 4", Get(Page + "?ip_text=apple&ip_removeColumn=year"));
+    }
+
     static HttpContext Request(string query)
     {
         HttpContext context = new HttpContext(new HttpRequest("query.aspx", "http://127.0.0.1/query.aspx", query),

@@ -661,7 +661,7 @@ namespace com.zenteza.onestep.beans
                 /* Replace with the add/remove column function in search server's query class when that function is correct */
                 System.String[] columns = query.AddColumnFeatures;
                 
-                System.String[] newColumns = new System.String[columns.Length-1];
+                System.String[] newColumns = new System.String[columns.Length];
                 int newColumnNumber = 0;
                 for (int i = 0; i < columns.Length; i++)
                 {
@@ -671,6 +671,7 @@ namespace com.zenteza.onestep.beans
                         newColumns[newColumnNumber++] = column;
                     }
                 }
+                System.Array.Resize(ref newColumns, newColumnNumber);
                 query.AddColumnFeatures = newColumns;
                 query.LogChange("a-", removeColumnValue); // Used for Voice-over
             }
